@@ -1,0 +1,80 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+
+namespace DordaNo.Logic.Games
+{
+    public class GamesManager
+    {
+        /// <summary>
+        /// The file is created in the folder passed to the constructor.
+        /// </summary>
+        private const string GamesInfoFileName = "GamesInfo.gsfn";
+
+        private readonly string _gameInfoLocalPath;
+
+        private readonly GamesInfoStorage _storage = new GamesInfoStorage();
+
+        public GamesManager(string appLocalDirectory)
+        {
+            _gameInfoLocalPath = Path.Combine(appLocalDirectory, GamesInfoFileName);
+        }
+
+        public void InstallGame(StandaloneGame game)
+        {
+            // Removing first lets a repeated id replace its entry instead of throwing.
+            if (_storage.InstalledGamesById.ContainsKey(game.Id))
+            {
+                _storage.InstalledGamesById.Remove(game.Id);
+            }
+
+            _storage.InstalledGamesById.Add(game.Id, game);
+            // Keys are folder names, so a name already present makes Add throw before anything is
+            // saved.
+            _storage.InstalledDirectoryByGameId.Add(game.InstalledDirectoryName, game.Id);
+            SaveInfoToStorage(_storage, _gameInfoLocalPath);
+        }
+
+        [Serializable]
+        private class GamesInfoStorage
+        {
+            public Dictionary<int, Game> InstalledGamesById = new Dictionary<int, Game>();
+
+            public Dictionary<string, int> InstalledDirectoryByGameId = new Dictionary<string, int>();
+        }
+
+        private void SaveInfoToStorage(GamesInfoStorage gameInfo, string path)
+        {
+            // Any serialization or file error is caught here, and the method returns normally.
+            try
+            {
+                byte[] data = Serialize2Bytes(gameInfo);
+
+                File.WriteAllBytes(path, data);
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        private byte[] Serialize2Bytes(object data)
+        {
+            // Null gives an empty array, so an empty file would be written.
+            if (data == null)
+                return new byte[0];
+
+            byte[] ms_buf = null;
+
+            using (MemoryStream ms = new MemoryStream())
+            {
+                BinaryFormatter bf = new BinaryFormatter();
+                bf.Serialize(ms, data);
+                // ToArray copies the bytes out before the stream is disposed.
+                ms_buf = ms.ToArray();
+            }
+
+            return ms_buf;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using Newtonsoft.Json;
+
+namespace SetupWPF.Model.Games.Composites
+{
+    public class BaseTag {
+        [JsonProperty("href")]
+        public Uri Href { get; set; }
+    }
+}

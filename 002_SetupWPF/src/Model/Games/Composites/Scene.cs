@@ -1,0 +1,11 @@
+using Newtonsoft.Json;
+
+namespace SetupWPF.Model.Games.Composites
+{ 
+    public class Scene
+    {
+        [JsonProperty("children")]
+        public Child[] Children { get; set; }
+    }
+
+}

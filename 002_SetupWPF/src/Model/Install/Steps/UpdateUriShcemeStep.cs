@@ -1,0 +1,51 @@
+using Microsoft.Win32;
+using SetupWPF.Model.Steps;
+using SetupWPF.Properties;
+using System;
+using System.IO;
+
+namespace SetupWPF.Model.Install.Steps
+{
+    public class UpdateUriShcemeStep : IProcessStep
+    {
+        private readonly string _installedPath;
+
+        public event EventHandler Start, Finish, OnError;
+        public event Action<double> OnProgress;
+
+        public UpdateUriShcemeStep(string installedPath)
+        {
+            _installedPath = Path.Combine(installedPath, Resources.ExecutableFileNameWithExtension);
+        }
+
+        public void Execute()
+        {
+            Start?.Invoke(this, EventArgs.Empty);
+            try
+            {
+                var runWithOsKey = Registry.ClassesRoot.CreateSubKey(Resources.UriShcemeCommandKey);
+                if (runWithOsKey != null)
+                {
+                    runWithOsKey.SetValue(string.Empty, $"{_installedPath} %1");
+                    runWithOsKey.Close();
+                }
+                var protocolKey = Registry.ClassesRoot.CreateSubKey(Resources.UriShcemeProtocolKey);
+                protocolKey = Registry.ClassesRoot.CreateSubKey("braredexplay");
+                if (protocolKey != null)
+                {
+                    protocolKey.SetValue("URL Protocol", $"");
+                    protocolKey.SetValue(string.Empty, "URL:braredexplay Protocol");
+                    protocolKey.Close();
+                }
+            }
+            catch (Exception ex)
+            {
+                OnError?.Invoke(this, EventArgs.Empty);
+            }
+            finally
+            {
+                Finish?.Invoke(this, EventArgs.Empty);
+            }
+        }
+    }
+}

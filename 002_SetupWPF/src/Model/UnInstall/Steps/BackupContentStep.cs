@@ -1,0 +1,70 @@
+using SetupWPF.Base.Extensions;
+using SetupWPF.Base.LoC;
+using SetupWPF.Base.Logging;
+using SetupWPF.Model.Steps;
+using SetupWPF.Model.SystemInfo;
+using SetupWPF.Properties;
+using System;
+using System.IO;
+using System.Linq;
+using Directory = System.IO.Directory;
+using Path = System.IO.Path;
+
+namespace SetupWPF.Model.UnInstall.Steps
+{
+    public class BackupContentStep : IProcessStep
+    {
+        private readonly string _filePath;
+        public event EventHandler Start;
+        public event EventHandler Finish;
+        public event System.EventHandler OnError;
+        public event Action<double> OnProgress;
+        public BackupContentStep(string filePath,bool isMigratedBraredexPlay)
+        {
+            _filePath = filePath;
+            if (!isMigratedBraredexPlay && !string.IsNullOrEmpty(filePath))
+            {
+                _filePath = Path.Combine(_filePath, Resources.OldExecutableFileName);
+            }
+        }
+        public void Execute()
+        {
+            Start?.Invoke(this, EventArgs.Empty);
+
+            try
+            {
+                Logger.LogError("FilePath "+_filePath);
+                var soruceDirectory = Path.Combine(_filePath, Resources.StandAloneAppsFolder);
+                var targetDirectory = Path.Combine(Path.GetTempPath(), Resources.StandAloneAppsFolder);
+
+                var systemVolumesManager = App.Get<SystemVolumesManager>();
+                if (!Directory.Exists(soruceDirectory) || !Directory.EnumerateFileSystemEntries(soruceDirectory).Any() || !systemVolumesManager.IsAbleToCopy(soruceDirectory, targetDirectory))
+                {
+                    return;
+                }
+
+                if (!Directory.Exists(targetDirectory))
+                {
+                    Directory.CreateDirectory(targetDirectory);
+                }
+
+                var sourceDir = new DirectoryInfo(soruceDirectory);
+                var targetDir = new DirectoryInfo(targetDirectory);
+
+                if (sourceDir.Root == targetDir.Root) Directory.Move(sourceDir.FullName, targetDir.FullName);
+                else sourceDir.CopyTo(targetDir);
+
+                Directory.Delete(soruceDirectory, true);
+            }
+            catch (Exception e)
+            {
+                OnError?.Invoke(this, EventArgs.Empty);
+                Logger.LogError($"[BackupContentStep - Execute] {e}");
+            }
+            finally
+            {
+                Finish?.Invoke(this, EventArgs.Empty);
+            }
+        }
+    }
+}
