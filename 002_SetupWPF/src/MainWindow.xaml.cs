@@ -8,6 +8,7 @@ using System;
 using System.Windows;
 using SetupWPF.Base.Logging;
 using SetupWPF.View.Components;
+using SetupWPF.View.Settings;
 using static SetupWPF.View.Settings.AppConfigurator;
 
 namespace SetupWPF
@@ -18,8 +19,8 @@ namespace SetupWPF
         {
             InitializeComponent();
 
-            MaxWidth = MinWidth = Width = Size.Width;
-            MaxHeight = MinHeight = Height = Size.Height;
+            MaxWidth = MinWidth = Width = AppConfigurator.Size.Width;
+            MaxHeight = MinHeight = Height = AppConfigurator.Size.Height;
         }
 
         protected override void OnInitialized(EventArgs e)
@@ -35,10 +36,10 @@ namespace SetupWPF
             {
                 base.OnContentRendered(e);
 
-                PageContainer.Width = Width = MaxWidth = MinWidth = Size.Width;
-                PageContainer.Height = Height = MaxHeight = MinHeight = Size.Height;
+                PageContainer.Width = Width = MaxWidth = MinWidth = AppConfigurator.Size.Width;
+                PageContainer.Height = Height = MaxHeight = MinHeight = AppConfigurator.Size.Height;
             
-                PageGeometry.Rect = new Rect(Size);
+                PageGeometry.Rect = new Rect(AppConfigurator.Size);
                 PageGeometry.RadiusX = PageGeometry.RadiusY = PageCornerRadius;
 
                 CenterWindowOnScreen();

@@ -15,10 +15,11 @@ namespace SetupWPF.Configuration
 
         public static string GetBuildVersion() => BuildVersion;
 
-        public static string GetDesktopApiUrl() => DesktopApiUrl;        
+        // The SETUPWPF_*_URL environment variables point the hosts elsewhere (tests use a local stub).
+        public static string GetDesktopApiUrl() => System.Environment.GetEnvironmentVariable("SETUPWPF_DESKTOP_API_URL") ?? DesktopApiUrl;        
 
-        public static string GetCollectorApiUrl() => CollectorApiUrl;
+        public static string GetCollectorApiUrl() => System.Environment.GetEnvironmentVariable("SETUPWPF_COLLECTOR_API_URL") ?? CollectorApiUrl;
 
-        public static string GetErrorTrackingServiceUrl() => ErrorTrackingServiceUrl;
+        public static string GetErrorTrackingServiceUrl() => System.Environment.GetEnvironmentVariable("SETUPWPF_ERROR_TRACKING_URL") ?? ErrorTrackingServiceUrl;
     }
 }

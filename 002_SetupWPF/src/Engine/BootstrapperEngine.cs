@@ -90,7 +90,7 @@ namespace SetupWPF.Engine
                 Engine.Detect();
                 Dispatcher.Run();                
 
-                Engine.Quit(0);
+                Engine.Quit(App.Get<NavigationManager>().ShutdownCode);
             }
             catch (Exception x)
             {

@@ -4,13 +4,9 @@
  */
 using System.Windows;
 using System.Windows.Controls;
-using SetupWPF.Utility;
 using SetupWPF.ViewModel;
-using Bootstrapper;
 using SetupWPF.Model;
 using SetupWPF.Model.Localization;
-using SetupWPF.Utility.GameShortcut;
-using SetupWPF.View.Controls;
 
 namespace SetupWPF.View
 {

@@ -9,7 +9,6 @@ using SetupWPF.Base.LoC;
 using SetupWPF.Base.Managers;
 using SetupWPF.Base.Logging;
 using SetupWPF.View.Components;
-using SetupWPF.View.Theme;
 using SetupWPF.ViewModel;
 
 namespace SetupWPF.View

@@ -8,7 +8,6 @@ using SetupWPF.View.Animation;
 using SetupWPF.ViewModel;
 using SetupWPF.Model;
 using SetupWPF.Model.Localization;
-using SetupWPF.View.Controls;
 
 namespace SetupWPF.View
 {

@@ -8,7 +8,6 @@ using SetupWPF.Base.Bindable;
 using SetupWPF.Base.LoC;
 using SetupWPF.Base.Managers;
 using SetupWPF.Base.Logging;
-using SetupWPF.View.Theme;
 using SetupWPF.ViewModel;
 
 namespace SetupWPF.View

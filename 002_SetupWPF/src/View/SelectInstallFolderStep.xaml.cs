@@ -10,7 +10,6 @@ using System.Windows.Input;
 using SetupWPF.Model;
 using SetupWPF.View.Animation;
 using SetupWPF.View.Components;
-using SetupWPF.View.Controls;
 using SetupWPF.ViewModel;
 using TreeView = System.Windows.Controls.TreeView;
 using TreeViewItem = System.Windows.Controls.TreeViewItem;

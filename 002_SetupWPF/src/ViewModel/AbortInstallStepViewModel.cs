@@ -55,7 +55,7 @@ namespace SetupWPF.ViewModel
         {
             StepsQueue.Cancel();
 
-            if (App.Get<CommandLineArgs>().GetLaunchType() != ProcessType.ExtensionsUpdate)
+            if (App.Get<CommandLineArgs>().GetLaunchType() != AppLaunchType.Install)
             {
                 App.Get<NavigationManager>().Shutdown(1);
                 return;

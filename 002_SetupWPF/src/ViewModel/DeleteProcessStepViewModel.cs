@@ -8,7 +8,6 @@ namespace SetupWPF.ViewModel
     using Base.Logging;
     using Base.Managers;
     using Model.Builders;
-    using Model.Error.Apply;
     using Model.ErrorHandle;
     using Model.Localization;
     using Model.Steps;

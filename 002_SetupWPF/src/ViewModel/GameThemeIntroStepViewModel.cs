@@ -7,7 +7,7 @@ using SetupWPF.Base.Bindable;
 using SetupWPF.Base.Extensions;
 using SetupWPF.Base.LoC;
 using SetupWPF.Base.Logging;
-using SetupWPF.Model.Dto;
+using SetupWPF.Model.Dtos;
 using SetupWPF.Model.ErrorHandle;
 using SetupWPF.Model.Games;
 using SetupWPF.Model.Games.Composites;

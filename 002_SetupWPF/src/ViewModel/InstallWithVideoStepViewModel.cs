@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using SetupWPF.Base.LoC;
 using SetupWPF.Base.Logging;
 using SetupWPF.Model;
-using SetupWPF.Model.Dto;
+using SetupWPF.Model.Dtos;
 using SetupWPF.Model.ErrorHandle;
 using SetupWPF.Model.Games;
 using SetupWPF.Model.Games.Composites;

@@ -64,7 +64,7 @@ namespace SetupWPF.ViewModel
                 case Step.DeleteQuestionary:
                 case Step.DeleteProcess:
                 case Step.AntivirusQuestionary:
-                    if (App.Get<CommandLineArgs>().GetLaunchType() == LaunchType.Update)
+                    if (App.Get<CommandLineArgs>().GetLaunchType() == AppLaunchType.BackgroundUpdate)
                     {
                         App.Get<NavigationManager>().Shutdown(ExitCode.Canceled);
                     }
@@ -102,7 +102,7 @@ namespace SetupWPF.ViewModel
                         new RemoveStoreStep().Execute();
                     }
 
-                    if (App.Get<CommandLineArgs>().GetLaunchType() == LaunchType.Update)
+                    if (App.Get<CommandLineArgs>().GetLaunchType() == AppLaunchType.BackgroundUpdate)
                     {
                         App.Get<NavigationManager>().Shutdown(ExitCode.Canceled);
                     }

@@ -90,7 +90,7 @@ namespace SetupWPF.Model.Builders
                     return new InitializePayloadStep();
 
                 case ProcessStep.InitializeLocalizer:
-                    return new InitializeLocalizerStep();
+                    return new InitializeLocaliserStep();
 
                 case ProcessStep.GetBundleInfo:
                     return new GetBundleInfoStep(AppLaunchType.Install);

@@ -86,7 +86,7 @@ namespace SetupWPF.ViewModel.TreeView
         public Command OnLostFocus { get; private set; }
 
         public TreeViewDirectoryItem(TreeViewDirectoryItem parrent, Action<TreeViewItem> changed,
-            Action<TreeViewItem> newFolderCreated, string icon, bool canChange,
+            Action<TreeViewItem> newFolderCreated, string icon, bool canChange = false,
             Action<TreeViewDirectoryItem> focusLost = null) : base(parrent, changed, icon)
         {
             CanChange = canChange;

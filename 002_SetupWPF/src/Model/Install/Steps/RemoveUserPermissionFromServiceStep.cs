@@ -27,7 +27,7 @@ namespace SetupWPF.Model.Install.Steps
             try
             {
                 Start?.Invoke(this, EventArgs.Empty);
-                App.Get<AppVersionManager>().RelevantBundle.ToString();
+                _aclManager.RemoveUserAcl(System.IO.Path.Combine(_destination, App.Get<AppVersionManager>().RelevantBundle.ToString(), Properties.Resources.BraredexPlayClientServiceFolder));
             }
             catch (Exception e)
             {

@@ -4,7 +4,6 @@ using SetupWPF.Base.LoC;
 using SetupWPF.Base.Managers;
 using SetupWPF.Configuration;
 using SetupWPF.Engine;
-using SetupWPF.Extensions;
 using SetupWPF.Model.Localization;
 using SetupWPF.Model.Payloads;
 using SetupWPF.Model.Steps;

@@ -1,0 +1,7 @@
+namespace SetupWPF.Analytics
+{
+    public interface ICollector<T>
+    {
+        void Send(T data);
+    }
+}

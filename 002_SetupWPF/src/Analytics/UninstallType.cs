@@ -1,0 +1,8 @@
+namespace SetupWPF.Analytics
+{
+    public enum UninstallType
+    {
+        KeepData,
+        CleanData
+    }
+}

@@ -1,0 +1,9 @@
+namespace SetupWPF.Analytics
+{
+    // How an update was started (installer logs).
+    public enum UpdateType
+    {
+        BackgroundUpdate,
+        ForceUpdate
+    }
+}

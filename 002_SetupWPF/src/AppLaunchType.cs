@@ -1,0 +1,11 @@
+namespace SetupWPF
+{
+    public enum AppLaunchType
+    {
+        Install,
+        Remove,
+        UninstallQuiet,
+        InstallSilent,
+        BackgroundUpdate
+    }
+}

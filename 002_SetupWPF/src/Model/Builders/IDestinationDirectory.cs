@@ -1,0 +1,7 @@
+namespace SetupWPF.Model.Builders
+{
+    public interface IDestinationDirectory
+    {
+        string Path { get; }
+    }
+}

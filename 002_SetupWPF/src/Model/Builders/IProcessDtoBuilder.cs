@@ -1,0 +1,9 @@
+using SetupWPF.Model.Dtos;
+
+namespace SetupWPF.Model.Builders
+{
+    public interface IProcessDtoBuilder
+    {
+        InstallationProcessDto Build();
+    }
+}

@@ -1,0 +1,7 @@
+namespace SetupWPF.Model.Commands
+{
+    public interface ICommand
+    {
+        void Execute();
+    }
+}

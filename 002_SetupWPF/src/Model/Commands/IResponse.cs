@@ -1,0 +1,7 @@
+namespace SetupWPF.Model.Commands
+{
+    public interface IResponse<T>
+    {
+        void OnResponse(T response);
+    }
+}

@@ -1,0 +1,7 @@
+namespace SetupWPF.Model.Games
+{
+    public enum GameId
+    {
+        None = 0
+    }
+}

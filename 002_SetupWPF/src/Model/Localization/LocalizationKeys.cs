@@ -1,0 +1,74 @@
+namespace SetupWPF.Model.Localization
+{
+    public static class LocalizationKeys
+    {
+        public const string installation_location = "installation_location";
+        public const string add_desktop_shortcut = "add_desktop_shortcut";
+        public const string add_start_menu_shortcut = "add_start_menu_shortcut";
+        public const string run_on_start = "run_on_start";
+        public const string change = "change";
+        public const string continue_key = "continue_key";
+        public const string have_read_and_accept_the_terms_of_service_and_privacy_policy = "have_read_and_accept_the_terms_of_service_and_privacy_policy";
+        public const string installing = "installing";
+        public const string downloading_files = "downloading_files";
+        public const string deleting_temporary_files = "deleting_temporary_files";
+        public const string unpacking_files = "unpacking_files";
+        public const string installation_complete = "installation_complete";
+        public const string play = "play";
+        public const string installation_failed = "installation_failed";
+        public const string are_you_sure_you_want_to_delete_braredex_play = "are_you_sure_you_want_to_delete_braredex_play";
+        public const string delete_yes = "delete_yes";
+        public const string delete_no = "delete_no";
+        public const string we_are_sad_to_hear_that_you_are_going_delete_application = "we_are_sad_to_hear_that_you_are_going_delete_application";
+        public const string technical_issues = "technical_issues";
+        public const string game_are_disappointing = "game_are_disappointing";
+        public const string difficult_to_use = "difficult_to_use";
+        public const string other_reasons = "other_reasons";
+        public const string comment = "comment";
+        public const string submit = "submit";
+        public const string cancel_installation = "cancel_installation";
+        public const string cancel_yes = "cancel_yes";
+        public const string cancel_no = "cancel_no";
+        public const string try_again = "try_again";
+        public const string deleting_braredex_play = "deleting_braredex_play";
+        public const string select_destination_path = "select_destination_path";
+        public const string select = "select";
+        public const string accept = "accept";
+        public const string decline = "decline";
+        public const string installation_braredex_play = "installation_braredex_play";
+        public const string not_enough_disk_space = "not_enough_disk_space";
+        public const string permissions_denied = "permissions_denied";
+        public const string new_folder = "new_folder";
+        public const string folder_already_exists = "folder_already_exists";
+        public const string new_version_available = "new_version_available";
+        public const string discSpaceRequired = "discSpaceRequired";
+        public const string discSpaceRequiredMb = "discSpaceRequiredMb";
+        public const string discSpaceAvailable = "discSpaceAvailable";
+        public const string newer_version_installed = "newer_version_installed";
+        public const string same_version_installed = "same_version_installed";
+        public const string uninstallApp = "uninstallApp";
+        public const string keepContent = "keepContent";
+        public const string keepContentTwoLines = "keepContentTwoLines";
+        public const string deleteAll = "deleteAll";
+        public const string uninstall = "uninstall";
+        public const string launch = "launch";
+        public const string update = "update";
+        public const string convert_and_launch_message = "convert_and_launch_message";
+        public const string antivirusQuestionaryTitle = "antivirusQuestionaryTitle";
+        public const string antivirusQuestionaryDescription = "antivirusQuestionaryDescription";
+        public const string antivirusQuestionaryComment = "antivirusQuestionaryComment";
+        public const string installer_version_is_outdated_title = "installer_version_is_outdated_title";
+        public const string installer_version_is_outdated = "installer_version_is_outdated";
+        public const string download = "download";
+        public const string no_internet_connection_title = "no_internet_connection_title";
+        public const string no_internet_connection = "no_internet_connection";
+        public const string something_went_wrong_title = "something_went_wrong_title";
+        public const string something_went_wrong = "something_went_wrong";
+        public const string error_code = "error_code";
+        public const string installation_raid = "installation_raid";
+        public const string cancel = "cancel";
+        public const string advanced_options = "advanced_options";
+        public const string already_mobile_text = "already_mobile_text";
+        public const string follow_this_steps = "follow_this_steps";
+    }
+}

@@ -1,0 +1,6 @@
+namespace SetupWPF.Model
+{
+    public class ProcessDto
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace SetupWPF.Model.Steps
+{
+    public interface IProcessStepAsync : IProcessStep
+    {
+        bool IsDone { get; }
+
+        void ExecuteAsync();
+    }
+}

@@ -1,0 +1,7 @@
+namespace SetupWPF.Model.Strategy
+{
+    public interface IAppLaunchStrategy
+    {
+        void Invoke();
+    }
+}

@@ -1,0 +1,8 @@
+namespace SetupWPF.Model.UnInstall
+{
+    public enum UninstallMode
+    {
+        LeaveContent,
+        All
+    }
+}

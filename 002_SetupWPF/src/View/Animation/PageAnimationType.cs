@@ -1,0 +1,10 @@
+namespace SetupWPF.View.Animation
+{
+    public enum PageAnimationType
+    {
+        None,
+        SlideAndFadeInFromRight,
+        SlideAndFadeFromBottom,
+        SlideAndFadeOutToLeft
+    }
+}
