@@ -97,9 +97,15 @@ namespace SetupWPF.Engine
                 Logger.LogError($"[Run Main] {x}");
                 var errorCode = App.Get<ErrorTracker>().Track(x.AsError().Fatal());
 
-                MessageBox.Show($"Code: {errorCode}", "Fatal error", MessageBoxButton.OK, MessageBoxImage.Hand);
+                ShowFatalError(errorCode);
                 Environment.Exit(1);
             }
+        }
+
+        // Kept out of Run: a runtime without WPF (Mono, in the tests) cannot compile a method that names MessageBox.
+        private static void ShowFatalError(string errorCode)
+        {
+            MessageBox.Show($"Code: {errorCode}", "Fatal error", MessageBoxButton.OK, MessageBoxImage.Hand);
         }
 
         private static void LogInfo(WindowsPrincipalManager principal)

@@ -34,7 +34,7 @@ namespace SetupWPF.Navigation
 
         public void Show(Step step, PageContext context = null)
         {
-            _dispatcher.BeginInvoke(new Action(() => ShowPage(step, context)));
+            _dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => ShowPage(step, context)));
         }
 
         /// <summary>
@@ -60,8 +60,9 @@ namespace SetupWPF.Navigation
             Logger.Log($"NavigationManager.Shutdown({exitCode})");
 
             // Operations still queued when the dispatcher shuts down are dropped, so a later
-            // Shutdown does not overwrite the code of the first one.
-            _dispatcher.BeginInvoke(new Action(() =>
+            // Shutdown does not overwrite the code of the first one. (Priority given: Mono's
+            // Dispatcher lacks BeginInvoke(Delegate, params object[]).)
+            _dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
             {
                 ShutdownCode = exitCode;
                 if (_window != null)

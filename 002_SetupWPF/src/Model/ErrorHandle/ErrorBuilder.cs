@@ -84,7 +84,15 @@ namespace SetupWPF.Model.ErrorHandle
                 return new Error
                 {
                     Guid = Guid.NewGuid().ToString(),
-                    ErrorCode = "UnableToBuildErrorLog"
+                    ErrorCode = "UnableToBuildErrorLog",
+                    // ErrorTracker sends every field: null ones would stop the report
+                    Os = _osInfo.MajorMinorVersion ?? "Unknown",
+                    StackTrace = "",
+                    Data = "",
+                    IsFatal = _isFatal,
+                    Version = ResourcesConfig.GetVersion() ?? "Unknown",
+                    BuildVersion = ResourcesConfig.GetBuildVersion() ?? "Unknown",
+                    DeviceId = _deviceManager.GetIdentifier() ?? "Unknown"
                 };
             }
         }
