@@ -202,7 +202,6 @@ namespace SetupWPF.Tests
                 ProcessDto = new ProcessDtoBuilder(new PreviousDestinationDirectory(), new PreviousDestinationDirectory(),
                     new TempDestinationDirectory()).Build()
             };
-            SynchronizationContext.SetSynchronizationContext(null);
             var confirm = new DeleteConfirmStepViewModel(context);
             (mode == UninstallMode.All ? confirm.OnFullDeleteRbClick : confirm.OnDeleteRbClick).Execute(null);
             confirm.OnConfirmClick.Execute(null);
