@@ -21,10 +21,7 @@ namespace SetupWPF.LaunchHost
         public static int Main()
         {
             var ba = new BootstrapperEngine();
-            var engine = new StandInEngine(ba);
-            var engineWrapper = typeof(BurnEngine).GetConstructor(BindingFlags.Instance | BindingFlags.NonPublic, null,
-                new[] { typeof(IBootstrapperEngine) }, null).Invoke(new object[] { engine });
-            typeof(BootstrapperApplication).GetProperty("Engine").SetValue(ba, engineWrapper);
+            StandInEngine.Attach(ba);
 
             typeof(BootstrapperApplication).GetMethod("Run", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(ba, null);
 
@@ -45,6 +42,16 @@ namespace SetupWPF.LaunchHost
         {
             { "WixBundleOriginalSource", Environment.GetCommandLineArgs()[0] }
         };
+
+        /// <summary>
+        /// Gives the bootstrapper application its Engine, as Burn does before Run.
+        /// </summary>
+        public static void Attach(BootstrapperApplication ba)
+        {
+            var engineWrapper = typeof(BurnEngine).GetConstructor(BindingFlags.Instance | BindingFlags.NonPublic, null,
+                new[] { typeof(IBootstrapperEngine) }, null).Invoke(new object[] { new StandInEngine(ba) });
+            typeof(BootstrapperApplication).GetProperty("Engine").SetValue(ba, engineWrapper);
+        }
 
         public StandInEngine(IBootstrapperApplication ba)
         {

@@ -4,11 +4,14 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Threading;
 using Microsoft.Win32;
 using SetupWPF.Base.LoC;
 using SetupWPF.Base.Managers;
+using SetupWPF.Engine;
+using SetupWPF.LaunchHost;
 using SetupWPF.Model.Builders;
 using SetupWPF.Model.Games;
 using SetupWPF.Model.Games.Composites;
@@ -37,6 +40,7 @@ namespace SetupWPF.Tests
         private readonly string _stubUrl = TestEnvironment.Stub.BaseUrl;
         private readonly string _root = TestEnvironment.NewTempFolder("window-job");
         private readonly string _temp = new TempDestinationDirectory().Path;
+        private readonly UiThread _ui;
         private readonly List<InstallerTheme> _themes = GameThemeManager.InstallerThemes;
         private readonly AppVersionInfoDto _bundle = App.Get<AppVersionManager>().RelevantBundle;
         private readonly bool _hadProductKey = Registry.Users.OpenSubKey(Resources.RegistryUsersDefaultBraredexPlayKey) != null;
@@ -47,7 +51,7 @@ namespace SetupWPF.Tests
         {
             TestEnvironment.ResetCancel();
             DeleteFolder(_temp);
-            new UiThread();
+            _ui = new UiThread();
 
             var image = new Image { Href = "https://cdn.example/art.png" };
             GameThemeManager.Initialize(new List<InstallerTheme>
@@ -66,6 +70,7 @@ namespace SetupWPF.Tests
             StepsQueue.Cancel();
             TestEnvironment.ResetCancel();
             new UiThread();
+            App.Get<BootstrapperEng>().Init(null);
             GameThemeManager.Initialize(_themes);
             App.Get<AppVersionManager>().RelevantBundle = _bundle;
             DeleteFolder(_root);
@@ -87,6 +92,7 @@ namespace SetupWPF.Tests
         public void InstallPutsTheBundleInPlaceSavesTheSettingsAndStartsTheLauncher(bool update)
         {
             SetNet6Installed();
+            GiveBurnEngine();
             _bundleFile = Path.Combine(TestEnvironment.Stub.DataDir, "files", $"bundle-{Guid.NewGuid():N}.zip");
             Directory.CreateDirectory(Path.GetDirectoryName(_bundleFile));
             using (var zip = ZipFile.Open(_bundleFile, ZipArchiveMode.Create))
@@ -126,6 +132,8 @@ namespace SetupWPF.Tests
                 ? new ProcessDtoBuilder(new InstallDestinationDirectory(), new PreviousDestinationDirectory(), new TempDestinationDirectory()).Build()
                 : InstallDto(_root);
             Assert.Equal(update, dto.IsUpgradeModeWithUI);
+            // shell links are Windows's own (Mono has no IShellLink)
+            dto.SkipShortcutCreation = true;
             IProcessStepAsync download = null;
             if (!update)
             {
@@ -152,6 +160,28 @@ namespace SetupWPF.Tests
             Assert.Equal((int)InprogressStepViewModel.ProgressMaxValue, viewModel.ProgressValue);
             Assert.Equal(update, File.Exists(Path.Combine(installFolder, "8.5.0-0.0.1", "old.txt")));
             Assert.False(Directory.Exists(Path.Combine(installFolder, "8.4.0-0.0.1")));
+        }
+
+        // Job 1's error branches: a bundle that cannot be unpacked leaves the antivirus questionary up; another step's
+        // failure (RegistrationInOsStep without Burn's engine) the aborted page. Either stops the queue: the launcher is
+        // not started and the window is not closed.
+        [Theory]
+        [InlineData(true, Step.AntivirusQuestionary)]
+        [InlineData(false, Step.InstallIsAborted)]
+        public void AFailedStepKeepsItsPageUpAndStopsTheInstall(bool withBurnEngine, Step page)
+        {
+            if (withBurnEngine) GiveBurnEngine();
+            App.Get<AppVersionManager>().RelevantBundle = new AppVersionInfoDto
+                { Version = "8.6.0", BuildVersion = "0.0.1", BundleLink = $"{_stubUrl}/files/bundle.zip" };
+            Directory.CreateDirectory(_temp);
+            File.WriteAllText(Path.Combine(_temp, "BraredexPlaySetup.bundle"), "not a zip");
+
+            new InprogressStepViewModel(new PageContext { ProcessDto = InstallDto(_root) });
+
+            Assert.True(WaitFor(() => _ui.Posted().Count > 0, 60), "no page shown");
+            Thread.Sleep(1000);
+            Assert.Equal(new[] { page.ToString() }, _ui.Posted());
+            Assert.True(StepsQueue.IsAbort);
         }
 
         // Job 2: a folder made in the tree (the new-folder node, typed name, focus lost) then Select: the name rule,
@@ -262,6 +292,14 @@ namespace SetupWPF.Tests
             Assert.Equal(new[] { false, true }, viewModel.SlidesSwitch);
         }
 
+        // Burn's engine as the tests' stand-in gives it.
+        private static void GiveBurnEngine()
+        {
+            var bootstrapper = new BootstrapperEngine();
+            StandInEngine.Attach(bootstrapper);
+            App.Get<BootstrapperEng>().Init(bootstrapper);
+        }
+
         // The process DTO of an install into a folder the user chose, as InstallStrategy builds it.
         private static Model.Dtos.InstallationProcessDto InstallDto(string folder)
         {
@@ -323,21 +361,37 @@ namespace SetupWPF.Tests
         {
             private readonly ManualResetEventSlim _run = new ManualResetEventSlim();
             private readonly Thread _thread;
+            private Dispatcher _dispatcher;
 
             public UiThread()
             {
-                Dispatcher dispatcher = null;
                 var ready = new ManualResetEventSlim();
                 _thread = new Thread(() =>
                 {
-                    dispatcher = Dispatcher.CurrentDispatcher;
+                    _dispatcher = Dispatcher.CurrentDispatcher;
                     ready.Set();
                     _run.Wait();
                     Dispatcher.PushFrame(new DispatcherFrame());
                 }) { IsBackground = true };
                 _thread.Start();
                 ready.Wait();
-                App.Get<NavigationManager>().Init(dispatcher);
+                App.Get<NavigationManager>().Init(_dispatcher);
+            }
+
+            /// <summary>
+            /// What NavigationManager posted and the dispatcher still holds, in order: the step of each Show, "Shutdown"
+            /// for a Shutdown (read from the queues of Mono's Dispatcher).
+            /// </summary>
+            public List<string> Posted()
+            {
+                const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+                object Field(object owner, string name) => owner.GetType().GetField(name, Private).GetValue(owner);
+
+                return ((object[])Field(_dispatcher, "priority_queues")).Where(queue => queue != null)
+                    .SelectMany(queue => ((object[])Field(queue, "array")).OfType<DispatcherOperation>())
+                    .Select(operation => ((Delegate)Field(operation, "delegate_method")).Target)
+                    .Select(closure => closure.GetType().GetField("step")?.GetValue(closure)?.ToString() ?? "Shutdown")
+                    .ToList();
             }
 
             public bool RunUntilShutdown()

@@ -4,8 +4,8 @@
  * migration flags of the page context's process DTO. Progress events from the download, unzip and
  * warm-up steps are mapped into consecutive bands (5–30, 30–80, 80–99) of one percentage that
  * feeds ProgressValue and ProgressText. Errors from the queue or from the old-version removal step
- * re-enable closing and open the abort page, while an unzip error leads either to file removal or
- * to the antivirus page. As the queue's final callback, PlayNow starts the installed executable
+ * re-enable closing, stop the queue and open the abort page, while an unzip error leads either to
+ * file removal or to the antivirus page. As the queue's final callback, PlayNow starts the installed executable
  * from the destination folder, sends an install-finished log and shuts the app down with exit code
  * 0, or with 1 after logging diagnostics.
  */
@@ -198,7 +198,8 @@ public class InprogressStepViewModel : BindableBase
             IProcessStep updateShortcuts = stepCreator.Get(ProcessStep.UpdateShortcuts);
             IProcessStep installNetCore = stepCreator.Get(ProcessStep.InstallNet6);
 
-            // Closing is blocked only in upgrade mode with UI; OnError and PlayNow re-enable it.
+            // Closing is blocked only in upgrade mode with UI; OnError, ShowAntivirusPage and PlayNow
+            // re-enable it.
             if (dto.IsUpgradeModeWithUI)
             {
                 CloseEnableEvent.Disable();
@@ -330,12 +331,13 @@ public class InprogressStepViewModel : BindableBase
     }
 
     /// <summary>
-    /// Shared by the queue and the old-version removal step; it re-enables closing before showing
-    /// the abort page with the same context.
+    /// Shared by the queue and the old-version removal step; it re-enables closing and stops the
+    /// queue before showing the abort page with the same context.
     /// </summary>
     private void OnError(object sender, EventArgs args)
     {
         CloseEnableEvent.Enable();
+        StepsQueue.Cancel();
         App.Get<NavigationManager>().Show(Step.InstallIsAborted,Context);
     }
 
@@ -496,8 +498,8 @@ public class InprogressStepViewModel : BindableBase
     
     /// <summary>
     /// Called on an unzip error. If the queue is aborting, a RemoveFilesStep for the working
-    /// directory runs synchronously and no page is shown; otherwise the antivirus questionnaire
-    /// opens with the same context.
+    /// directory runs synchronously and no page is shown; otherwise closing is re-enabled, the queue
+    /// stopped and the antivirus questionnaire opens with the same context.
     /// </summary>
     private void ShowAntivirusPage()
     {
@@ -507,6 +509,8 @@ public class InprogressStepViewModel : BindableBase
             return;
         }
 
+        CloseEnableEvent.Enable();
+        StepsQueue.Cancel();
         App.Get<NavigationManager>().Show(Step.AntivirusQuestionary, Context);
     }
 }
