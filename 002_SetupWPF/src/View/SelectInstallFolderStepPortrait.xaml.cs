@@ -31,6 +31,12 @@ namespace SetupWPF.View
             base.OnPreviewTextInput(e);
         }
 
+        //Take the typed name of a new folder when its box loses focus
+        private void CreateFolderTextBox_OnLostFocus(object sender, RoutedEventArgs e)
+        {
+            ((sender as FrameworkElement)?.DataContext as ViewModel.TreeView.TreeViewDirectoryItem)?.OnLostFocus.Execute(null);
+        }
+
         //Ignore "*" on numpad in treeview
         private void UIElement_OnPreviewKeyDown(object sender, KeyEventArgs e)
         {
