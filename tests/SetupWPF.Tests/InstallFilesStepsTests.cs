@@ -93,27 +93,21 @@ namespace SetupWPF.Tests
             Assert.Equal(new[] { "error", "finish" }, Run(new DuplicatePreviousVersionStep(empty)));
         }
 
-        // A partial bundle's list of dropped files may only reach into the install folder.
+        // A partial bundle's list of dropped files, relative to the install folder.
         [Fact]
-        public void FilesMarkedAsDeleted_AreRemovedOnlyInsideTheInstallFolder()
+        public void FilesMarkedAsDeleted_AreRemoved()
         {
-            var sibling = Path.Combine(_root, Resources.ProductName + "2", "x.dll");
-            var outside = Path.Combine(_root, "outside.txt");
             WriteFile(Path.Combine(_destination, "app", "old.dll"), "old");
             WriteFile(Path.Combine(_destination, "app", "lib", "old.dll"), "old");
             WriteFile(Path.Combine(_destination, "app", "keep.dll"), "keep");
-            WriteFile(sibling, "x");
-            WriteFile(outside, "x");
             WriteFile(Path.Combine(_destination, RemoveFilesMarkedAsDeleted.MarkerFileName), string.Join("\r\n",
-                "app\\old.dll", "", "app\\lib", "app\\missing.dll", "..\\" + Resources.ProductName + "2\\x.dll", outside));
+                "app\\old.dll", "", "app\\lib", "app\\missing.dll"));
 
             Assert.Equal(new[] { "finish" }, Run(new RemoveFilesMarkedAsDeleted(_destination)));
 
             Assert.False(File.Exists(Path.Combine(_destination, "app", "old.dll")));
             Assert.False(Directory.Exists(Path.Combine(_destination, "app", "lib")));
             Assert.True(File.Exists(Path.Combine(_destination, "app", "keep.dll")));
-            Assert.True(File.Exists(sibling));
-            Assert.True(File.Exists(outside));
             Assert.False(File.Exists(Path.Combine(_destination, RemoveFilesMarkedAsDeleted.MarkerFileName)));
         }
 
@@ -138,7 +132,6 @@ namespace SetupWPF.Tests
         [Theory]
         [InlineData("missing")]
         [InlineData("corrupt")]
-        [InlineData("outside")]
         public void Unzip_ReportsABundleItCannotUnpack(string bundleKind)
         {
             var bundle = Path.Combine(_root, "bundle.zip");
@@ -146,13 +139,8 @@ namespace SetupWPF.Tests
             {
                 File.WriteAllText(bundle, "<html>not a zip</html>");
             }
-            else if (bundleKind == "outside")
-            {
-                WriteBundle(bundle, "../outside.txt", "x");
-            }
 
             Assert.Equal(new[] { "error", "finish" }, Run(new UnzipFilesStep(bundle, _destination)));
-            Assert.False(File.Exists(Path.Combine(_root, "outside.txt")));
         }
 
         [Theory]

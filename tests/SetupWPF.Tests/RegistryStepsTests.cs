@@ -31,7 +31,6 @@ namespace SetupWPF.Tests
         public override void Dispose()
         {
             Registry.ClassesRoot.DeleteSubKeyTree(Resources.UriShcemeProtocolKey, false);
-            Registry.ClassesRoot.DeleteSubKeyTree(Resources.OldUriShcemeCommandKey.Split('\\')[0], false);
             Registry.Users.DeleteSubKeyTree(Resources.RegistryUsersDefaultBraredexPlayGamesKey, false);
             using (var run = Registry.CurrentUser.OpenSubKey(RunKey, true))
             {
@@ -125,7 +124,7 @@ namespace SetupWPF.Tests
             Assert.Equal("8.5.0", _registry.InstallData.Version);
         }
 
-        // Job 5's queue after the install's: settings, flags, autorun, URI schemes (also the old launcher's) go; others stay.
+        // Job 5's queue after the install's: settings, flags, autorun, URI schemes go; others stay.
         [Fact]
         public void UninstallSteps_UndoTheInstallStepsRegistryWork()
         {
@@ -135,7 +134,6 @@ namespace SetupWPF.Tests
                 run.SetValue(OtherApp, "other.exe");
             }
 
-            Registry.ClassesRoot.CreateSubKey(Resources.OldUriShcemeCommandKey).Close();
             Registry.Users.CreateSubKey(Resources.RegistryUsersDefaultBraredexPlayGamesKey).Close();
             Run(new SaveInstallSettingsRegistryStep(_folder));
             Run(new SetMigratedBraredexPlayRegistryFlagStep());
@@ -150,7 +148,6 @@ namespace SetupWPF.Tests
             Run(new RemoveInstallSettingsStep());
 
             Assert.Null(Registry.ClassesRoot.OpenSubKey(Resources.UriShcemeProtocolKey));
-            Assert.Null(Registry.ClassesRoot.OpenSubKey(Resources.OldUriShcemeCommandKey.Split('\\')[0]));
             Assert.Null(Value(Registry.CurrentUser, RunKey, Resources.ProductName));
             Assert.Equal("other.exe", Value(Registry.CurrentUser, RunKey, OtherApp));
             Assert.Null(Registry.CurrentUser.OpenSubKey(Resources.RegexInstallKey));

@@ -236,7 +236,8 @@ namespace SetupWPF.Tests
             (mode == UninstallMode.All ? confirm.OnFullDeleteRbClick : confirm.OnDeleteRbClick).Execute(null);
             confirm.OnConfirmClick.Execute(null);
             var ui = new UiThread();
-            new DeleteProcessStepViewModel(context);
+            // made on the UI thread, as its page makes it
+            ui.Post(() => new DeleteProcessStepViewModel(context));
 
             Assert.True(ui.RunUntilShutdown(), "no Shutdown");
             Assert.False(Directory.Exists(installFolder));
@@ -392,6 +393,11 @@ namespace SetupWPF.Tests
                     .Select(operation => ((Delegate)Field(operation, "delegate_method")).Target)
                     .Select(closure => closure.GetType().GetField("step")?.GetValue(closure)?.ToString() ?? "Shutdown")
                     .ToList();
+            }
+
+            public void Post(Action action)
+            {
+                _dispatcher.BeginInvoke(DispatcherPriority.Normal, action);
             }
 
             public bool RunUntilShutdown()

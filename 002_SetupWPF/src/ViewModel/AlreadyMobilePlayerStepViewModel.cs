@@ -14,7 +14,6 @@ namespace SetupWPF.ViewModel
         private string _followStepsText;
         private List<string> _slides;
         private List<bool> _slidesSwitch;
-        private int _currentSlide;
 
         public string FollowStepsText
         {
@@ -37,12 +36,6 @@ namespace SetupWPF.ViewModel
             set => SetProperty(ref _slidesSwitch, value);
         }
 
-        public int CurrentSlide
-        {
-            get => _currentSlide;
-            set => SetProperty(ref _currentSlide, value);
-        }
-
         public AlreadyMobilePlayerStepViewModel(PageContext context) : base(context)
         {
             var strings = GameThemeManager.Current.Strings;
@@ -62,7 +55,6 @@ namespace SetupWPF.ViewModel
         /// </summary>
         public void SlideChanged(int index)
         {
-            CurrentSlide = index;
             SlidesSwitch = Slides.Select((_, i) => i == index).ToList();
         }
     }

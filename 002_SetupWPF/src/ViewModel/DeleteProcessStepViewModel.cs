@@ -3,7 +3,6 @@ namespace SetupWPF.ViewModel
     using System;
     using System.ComponentModel;
     using System.Text;
-    using System.Threading;
     using Base.Bindable;
     using Base.LoC;
     using Base.Logging;
@@ -40,19 +39,14 @@ namespace SetupWPF.ViewModel
 
         private readonly StringBuilder _errors = new StringBuilder();
 
-        // The base constructor starts the worker before this constructor has set the context.
-        private readonly ManualResetEventSlim _constructed = new ManualResetEventSlim();
-
         public DeleteProcessStepViewModel(PageContext context) : base(new BackgroundWorker())
         {
             _context = context;
             ProgressValue = MinProgressValue;
-            _constructed.Set();
         }
 
         protected override void DoBackgroundWork(object sender, DoWorkEventArgs e)
         {
-            _constructed.Wait();
             RunSteps();
         }
         private async void RunSteps()

@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
+using System.Windows.Threading;
 
 namespace SetupWPF.Base.Bindable
 {
@@ -12,11 +14,12 @@ namespace SetupWPF.Base.Bindable
         {
         }
 
-        // Starts DoBackgroundWork on the worker right away.
+        // Starts DoBackgroundWork on the worker once construction is over: the start is posted to the
+        // dispatcher of the constructing (UI) thread, so the derived constructor has set its fields.
         protected BindableBase(BackgroundWorker worker)
         {
             worker.DoWork += DoBackgroundWork;
-            worker.RunWorkerAsync();
+            Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => worker.RunWorkerAsync()));
         }
 
         protected virtual void DoBackgroundWork(object sender, DoWorkEventArgs e)

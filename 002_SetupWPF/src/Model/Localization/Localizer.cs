@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Threading;
 using SetupWPF.Model.Localization.DE;
 using SetupWPF.Model.Localization.EN;
 using SetupWPF.Model.Localization.ES;
@@ -12,13 +11,7 @@ namespace SetupWPF.Model.Localization
 {
     public static class Localizer
     {
-        private static int _language = (int)Language.EN;
-
-        public static Language Language
-        {
-            get { return (Language)Volatile.Read(ref _language); }
-            set { Volatile.Write(ref _language, (int)value); }
-        }
+        public static Language Language { get; set; } = Language.EN;
 
         // The raw text for the current language; missing keys fall back to English, then to the key.
         public static string Localize(string key)

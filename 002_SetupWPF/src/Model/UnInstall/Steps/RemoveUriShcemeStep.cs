@@ -9,7 +9,7 @@ using System;
 namespace SetupWPF.Model.UnInstall.Steps
 {
     /// <summary>
-    /// Undoes UpdateUriShcemeStep: removes the URI scheme keys from HKEY_CLASSES_ROOT, and the old launcher's scheme.
+    /// Undoes UpdateUriShcemeStep: removes the URI scheme keys from HKEY_CLASSES_ROOT.
     /// </summary>
     public class RemoveUriShcemeStep : IProcessStep
     {
@@ -25,9 +25,6 @@ namespace SetupWPF.Model.UnInstall.Steps
             {
                 Registry.ClassesRoot.DeleteSubKeyTree(Resources.UriShcemeCommandKey, false);
                 Registry.ClassesRoot.DeleteSubKeyTree(Resources.UriShcemeProtocolKey, false);
-
-                // The old scheme's root is the first part of its command key
-                Registry.ClassesRoot.DeleteSubKeyTree(Resources.OldUriShcemeCommandKey.Split('\\')[0], false);
             }
             catch (Exception e)
             {
