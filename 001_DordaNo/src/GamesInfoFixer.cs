@@ -10,8 +10,8 @@ namespace DordaNo
     public class GamesInfoFixer
     {
         /// <summary>
-        /// Each call builds a new manager whose storage starts empty, then saves that storage to
-        /// the info file under appPath.
+        /// Each call builds a new manager, which reads the info file under appPath, adds the game
+        /// and saves the file again.
         /// </summary>
         public void Fix(string appPath, int gameId, string name, string version)
         {

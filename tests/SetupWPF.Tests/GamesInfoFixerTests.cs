@@ -39,14 +39,16 @@ namespace SetupWPF.Tests
         }
 
         [Fact]
-        public void Fix_WithRepeatedId_KeepsTheLastGameOnly()
+        public void Fix_KeepsTheGamesSavedBefore_AndReplacesAGameInstalledAgain()
         {
-            new GamesInfoFixer().Fix(_folder, 7, "First", "1.0");
-            new GamesInfoFixer().Fix(_folder, 7, "Second", "2.0");
+            new GamesInfoFixer().Fix(_folder, 7, "Solitaire", "1.0");
+            new GamesInfoFixer().Fix(_folder, 8, "Chess", "1.0");
+            new GamesInfoFixer().Fix(_folder, 7, "Solitaire", "2.0");
 
-            var game = Assert.IsType<StandaloneGame>(Assert.Single(ReadGames().Values));
-            Assert.Equal("Second", game.InstalledDirectoryName);
-            Assert.Equal("2.0", game.Version);
+            var games = ReadGames();
+            Assert.Equal(2, games.Count);
+            Assert.Equal("2.0", Assert.IsType<StandaloneGame>(games[7]).Version);
+            Assert.Equal("Chess", Assert.IsType<StandaloneGame>(games[8]).InstalledDirectoryName);
         }
     }
 }

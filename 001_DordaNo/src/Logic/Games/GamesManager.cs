@@ -19,6 +19,13 @@ namespace DordaNo.Logic.Games
         public GamesManager(string appLocalDirectory)
         {
             _gameInfoLocalPath = Path.Combine(appLocalDirectory, GamesInfoFileName);
+            if (File.Exists(_gameInfoLocalPath))
+            {
+                using (var stream = File.OpenRead(_gameInfoLocalPath))
+                {
+                    _storage = (GamesInfoStorage)new BinaryFormatter().Deserialize(stream);
+                }
+            }
         }
 
         public void InstallGame(StandaloneGame game)
@@ -30,9 +37,8 @@ namespace DordaNo.Logic.Games
             }
 
             _storage.InstalledGamesById.Add(game.Id, game);
-            // Keys are folder names, so a name already present makes Add throw before anything is
-            // saved.
-            _storage.InstalledDirectoryByGameId.Add(game.InstalledDirectoryName, game.Id);
+            // Keys are folder names: a folder installed again points at the game's id anew.
+            _storage.InstalledDirectoryByGameId[game.InstalledDirectoryName] = game.Id;
             SaveInfoToStorage(_storage, _gameInfoLocalPath);
         }
 
@@ -46,16 +52,10 @@ namespace DordaNo.Logic.Games
 
         private void SaveInfoToStorage(GamesInfoStorage gameInfo, string path)
         {
-            // Any serialization or file error is caught here, and the method returns normally.
-            try
-            {
-                byte[] data = Serialize2Bytes(gameInfo);
+            // A serialization or file error reaches the caller: the game was not recorded.
+            byte[] data = Serialize2Bytes(gameInfo);
 
-                File.WriteAllBytes(path, data);
-            }
-            catch (Exception)
-            {
-            }
+            File.WriteAllBytes(path, data);
         }
 
         private byte[] Serialize2Bytes(object data)
