@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
@@ -159,8 +160,43 @@ namespace SetupWPF.Tests
             }
         }
 
-        // Job 3, the UWP app's Interrupt while the install runs (here it waits in the .NET 6 step, whose download
-        // cannot succeed): queue cancelled, temp files and settings removed, Burn uninstall, exit 1.
+        // Job 3's socket to the UWP app: a length that comes in pieces is read whole, and when the app closes the
+        // connection the setup connects again.
+        [Fact]
+        public void UwpSocketReadsALengthSentInPiecesAndConnectsAgainWhenTheAppCloses()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                var received = new BlockingCollection<UwpMessage>();
+                var client = new UwpSocketClient();
+                client.MessageReceived += received.Add;
+                client.Init("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
+                client.Start();
+
+                using (var app = listener.AcceptSocket())
+                {
+                    var data = Encoding.Unicode.GetBytes(new JObject { ["TypeId"] = UwpOperationType.Interrupt, ["Message"] = null }.ToString());
+                    var message = BitConverter.GetBytes((long)data.Length).Concat(data).ToArray();
+                    app.Send(message, 0, 4, SocketFlags.None);
+                    Thread.Sleep(6000); // the client starts reading five seconds after it connected
+                    app.Send(message, 4, message.Length - 4, SocketFlags.None);
+
+                    Assert.True(received.TryTake(out var first, 5000));
+                    Assert.Equal(UwpOperationType.Interrupt, first.TypeId);
+                }
+
+                Assert.True(WaitFor(listener.Pending, 15));
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
+        // Job 3, the UWP app's Interrupt while the install runs (here it waits in the .NET 6 step, which retries a
+        // download that cannot succeed): queue cancelled, temp files and settings removed, Burn uninstall, exit 1.
         [Fact]
         public void SilentInstallInterruptedByTheUwpAppCleansUpAndExitsWithOne()
         {
@@ -316,7 +352,7 @@ namespace SetupWPF.Tests
         }
 
         // The machine has the .NET 6.0.10 desktop runtime and .NET Framework 4.8, as InstallNet6RuntimeStep and
-        // UpdateFrameworkVersionStep look them up (otherwise both download from the CDN and wait minutes).
+        // UpdateFrameworkVersionStep look them up (otherwise both try the CDN and fail).
         private void SetRuntimesInstalled()
         {
             var dotnet = NewFolder("dotnet");

@@ -4,6 +4,8 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Text;
+using System.Threading;
+using Microsoft.Win32;
 using SetupWPF.Base.LoC;
 using SetupWPF.Base.Managers;
 using SetupWPF.Model.Install.Steps;
@@ -74,6 +76,31 @@ namespace SetupWPF.Tests
             Directory.GetDirectories(_destination).Select(Path.GetFileName).OrderBy(x => x, StringComparer.Ordinal).ToArray();
 
         // AppVersion compares "{Version}-{BuildVersion}" numerically; other folders are not versions.
+        // The runtime steps of the installs when the machine lacks the runtimes and their installers cannot be
+        // downloaded (the CDN is out of reach here): each reports an error at once, and never a finish.
+        [Fact]
+        public void RuntimeSteps_ReportAnErrorWhenTheInstallerCannotBeDownloaded()
+        {
+            Assert.Null(Registry.LocalMachine.OpenSubKey(@"SOFTWARE\dotnet"));
+            Assert.Null(Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\NET Framework Setup\NDP\v4\Full"));
+            var steps = new IProcessStep[]
+            {
+                new InstallNet6RuntimeStep(Path.Combine(_root, "net6.exe")),
+                new UpdateFrameworkVersionStep(Path.Combine(_root, "ndp461.exe"))
+            };
+            var errors = new CountdownEvent(steps.Length);
+            var finished = 0;
+            foreach (var step in steps)
+            {
+                step.OnError += (s, e) => errors.Signal();
+                step.Finish += (s, e) => Interlocked.Increment(ref finished);
+                step.Execute();
+            }
+
+            Assert.True(errors.Wait(TimeSpan.FromSeconds(90)));
+            Assert.Equal(0, finished);
+        }
+
         [Fact]
         public void UpdateDuplicatesTheHighestVersion_AndKeepsTheTwoNewest()
         {

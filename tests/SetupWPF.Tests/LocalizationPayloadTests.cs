@@ -91,6 +91,17 @@ namespace SetupWPF.Tests
             Assert.Equal(expected, arg == null ? Localizer.Localize(key) : Localizer.Localize(key, arg));
         }
 
+        // Dialogs with an accept and a decline button: the two labels differ in every language.
+        [Fact]
+        public void Localize_AcceptAndDeclineDifferInEveryLanguage()
+        {
+            foreach (Language language in Enum.GetValues(typeof(Language)))
+            {
+                Localizer.Language = language;
+                Assert.NotEqual(Localizer.Localize(LocalizationKeys.accept), Localizer.Localize(LocalizationKeys.decline));
+            }
+        }
+
         [Fact]
         public void InitializeGameThemeContent_LoadsThemesForTheCurrentLanguage()
         {

@@ -140,7 +140,7 @@ namespace SetupWPF.Tests
             Run(new AddToAutorunStep(_folder));
             Run(new UpdateUriShcemeStep(_folder));
             Assert.Equal($"\"{exe}\" --args -run-with-os", Value(Registry.CurrentUser, RunKey, Resources.ProductName));
-            Assert.Equal($"{exe} %1", Value(Registry.ClassesRoot, Resources.UriShcemeCommandKey, ""));
+            Assert.Equal($"\"{exe}\" %1", Value(Registry.ClassesRoot, Resources.UriShcemeCommandKey, ""));
             Assert.Equal("", Value(Registry.ClassesRoot, Resources.UriShcemeProtocolKey, "URL Protocol"));
 
             Run(new RemoveUriShcemeStep());

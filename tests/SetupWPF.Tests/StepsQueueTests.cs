@@ -35,7 +35,7 @@ namespace SetupWPF.Tests
 
         /// <summary>
         /// Returns from Execute at once and raises Finish later on another thread, as DownloadFilesStep and
-        /// InstallNet6RuntimeStep do; the latter may raise Finish a second time.
+        /// InstallNet6RuntimeStep do; finishTwice raises Finish once more.
         /// </summary>
         private class LateStep : IProcessStep
         {

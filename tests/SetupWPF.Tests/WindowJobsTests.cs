@@ -5,6 +5,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Threading;
 using Microsoft.Win32;
@@ -17,6 +18,7 @@ using SetupWPF.Model.Games;
 using SetupWPF.Model.Games.Composites;
 using SetupWPF.Model.Install.Steps;
 using SetupWPF.Model.Install.Update;
+using SetupWPF.Model.Localization;
 using SetupWPF.Model.Steps;
 using SetupWPF.Model.UnInstall;
 using SetupWPF.Navigation;
@@ -156,7 +158,7 @@ namespace SetupWPF.Tests
             Assert.True(App.Get<WindowsRegistry>().IsMigratedBraredexPlay());
             var exe = Path.Combine(installFolder, Resources.ExecutableFileNameWithExtension);
             Assert.Contains(exe, (string)Registry.CurrentUser.OpenSubKey(Resources.RegexRunWithOsPath).GetValue(Resources.ProductName));
-            Assert.StartsWith(exe, (string)Registry.ClassesRoot.OpenSubKey(Resources.UriShcemeCommandKey).GetValue(string.Empty));
+            Assert.StartsWith($"\"{exe}\"", (string)Registry.ClassesRoot.OpenSubKey(Resources.UriShcemeCommandKey).GetValue(string.Empty));
             Assert.Equal((int)InprogressStepViewModel.ProgressMaxValue, viewModel.ProgressValue);
             Assert.Equal(update, File.Exists(Path.Combine(installFolder, "8.5.0-0.0.1", "old.txt")));
             Assert.False(Directory.Exists(Path.Combine(installFolder, "8.4.0-0.0.1")));
@@ -263,13 +265,16 @@ namespace SetupWPF.Tests
             Assert.Null(Registry.Users.OpenSubKey(Resources.RegistryUsersDefaultKey));
         }
 
-        // Job 8: Update on the store-version page: the store mark removed and the previous install's launcher started.
-        [Fact]
-        public void StoreVersionUpdateRemovesTheStoreMarkAndLaunchesThePreviousInstall()
+        // Job 8: Update on the store-version page: the store mark removed and the previous install's launcher started,
+        // told the setup file; without the launcher the setup shuts down.
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void StoreVersionUpdateRemovesTheStoreMarkAndLaunchesThePreviousInstall(bool launcherThere)
         {
             var previous = new InstallCustomDestinationDirectory(_root).Path;
             Directory.CreateDirectory(previous);
-            File.WriteAllBytes(Path.Combine(previous, Resources.ExecutableFileNameWithExtension), Launcher());
+            if (launcherThere) File.WriteAllBytes(Path.Combine(previous, Resources.ExecutableFileNameWithExtension), Launcher());
             new SaveInstallSettingsRegistryStep(previous).Execute();
             App.Get<WindowsRegistry>().MarkAsMigratedBraredexPlay();
             App.Get<WindowsRegistry>().MarkAsStore();
@@ -277,8 +282,41 @@ namespace SetupWPF.Tests
 
             new StoreVersionConvertationViewModel(context).OnPlayNowClick.Execute(null);
 
-            Assert.Contains("-launch-point=[Page.AppExists][Button.Launch]", WaitForLaunch(previous));
+            if (launcherThere)
+            {
+                var arguments = WaitForLaunch(previous);
+                Assert.Contains("-launch-point=[Page.AppExists][Button.Launch]", arguments);
+                Assert.True(File.Exists(Regex.Match(arguments, "-setup-file=(\\S+)").Groups[1].Value), arguments);
+            }
+            else
+            {
+                Assert.True(WaitFor(() => _ui.Posted().Contains("Shutdown"), 60), "no Shutdown");
+            }
             Assert.False(App.Get<WindowsRegistry>().HasStoreFlag());
+        }
+
+        // Job 1's folder page with no installer theme loaded: the default label instead of the theme's.
+        [Fact]
+        public void InstallPageWithoutAThemeShowsTheDefaultLabel()
+        {
+            GameThemeManager.Initialize(new List<InstallerTheme>());
+
+            var viewModel = new GameThemeInstallStepViewModel(new PageContext { ProcessDto = InstallDto(_root) });
+
+            Assert.Equal(Localizer.Localize(LocalizationKeys.continue_key), viewModel.NextStepLbl);
+        }
+
+        // Launch on the failed-install page when the previous install has lost its launcher: the setup shuts down.
+        [Fact]
+        public void LaunchingAPreviousInstallWithoutItsLauncherShutsDown()
+        {
+            var previous = new InstallCustomDestinationDirectory(_root).Path;
+            Directory.CreateDirectory(previous);
+            new SaveInstallSettingsRegistryStep(previous).Execute();
+
+            new InstallIsAbortedStepViewModel(new PageContext { ProcessDto = InstallDto(_root) }).OnPlayNowClick.Execute(null);
+
+            Assert.True(WaitFor(() => _ui.Posted().Contains("Shutdown"), 60), "no Shutdown");
         }
 
         // Job 10: the slides are the theme's non-empty slider texts; the indicator marks the slide shown.
@@ -309,7 +347,7 @@ namespace SetupWPF.Tests
         }
 
         // The machine has the .NET 6.0.10 desktop runtime where InstallNet6RuntimeStep looks for it (otherwise the step
-        // tries the CDN and waits five minutes).
+        // tries the CDN and fails).
         private void SetNet6Installed()
         {
             Assert.Null(Registry.LocalMachine.OpenSubKey(Net6Key));

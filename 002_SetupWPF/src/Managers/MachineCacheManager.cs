@@ -17,7 +17,7 @@ namespace SetupWPF.Managers
 		{
 			try
 			{
-				Process process = new Process
+				using Process process = new Process
 				{
 					StartInfo = ProcessInfo
 				};

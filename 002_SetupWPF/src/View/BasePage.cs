@@ -65,6 +65,8 @@ namespace SetupWPF.View
         /// The animation seconds.
         /// </value>
         public float AnimationSeconds { get; set; } = .8f;
+
+        private NavigationService _navigationService;
         /// <summary>
         /// Called when [activated].
         /// </summary>
@@ -93,9 +95,9 @@ namespace SetupWPF.View
 
         private void OnPageUnloaded(object sender, RoutedEventArgs e)
         {
-            if (NavigationService != null)
+            if (_navigationService != null)
             {
-                NavigationService.Navigating -= OnNavigating;
+                _navigationService.Navigating -= OnNavigating;
             }
         }
 
@@ -111,10 +113,11 @@ namespace SetupWPF.View
             this.MaxWidth = this.MinWidth = this.Width = AppConfigurator.Size.Width;
             this.MaxHeight = this.MinHeight = this.Height = AppConfigurator.Size.Height;
 
-            NavigationService navigationService = NavigationService.GetNavigationService(this);
-            if (navigationService != null)
+            // Kept for Unloaded: by then the page has left the frame and NavigationService is null.
+            _navigationService = NavigationService.GetNavigationService(this);
+            if (_navigationService != null)
             {
-                navigationService.Navigating += OnNavigating;
+                _navigationService.Navigating += OnNavigating;
             }
 
             // An exception from the animation is caught here and the page is shown anyway, because

@@ -177,7 +177,7 @@ namespace SetupWPF.ViewModel
 			IsInstallationAllowed = diskSpaceOk && diskWritePermissionOk;
 			InstallDirectoryValue = installDirectory;
 			InstallDirectoryShortValue = CutString(installDirectory);
-			Path = theme.Images.Image.Href.NormilizeUriProtocol();
+			Path = theme?.Images.Image.Href.NormilizeUriProtocol();
 			DirectoryChange = Localizer.Localize(LocalizationKeys.change);
 			RequiredDiskSpaceAmount = AppSettings.RequiredDiskSpaceAmountGb;
 			// Free space is formatted with one decimal, e.g. 12.345 becomes "12.3", and wrapped in
@@ -185,7 +185,7 @@ namespace SetupWPF.ViewModel
 			AvailableText = $"({Localizer.Localize(LocalizationKeys.discSpaceAvailable, availableDiskSpace.ToString("0.0"))})";
 			// Only the text "true" in any letter case turns mobile sync on; any other value leaves
 			// it off.
-			SyncMobile = theme.TemplateOptions.SyncMobile.ToLower() == "true";
+			SyncMobile = theme?.TemplateOptions.SyncMobile.ToLower() == "true";
 			NextStepLbl = theme != null ? theme.Strings.ActionButtonName : Localizer.Localize(LocalizationKeys.continue_key);
 			// A space shortage takes priority over a permission problem; when space is sufficient,
 			// the permission message is chosen even if write access is fine.

@@ -90,7 +90,7 @@ namespace SetupWPF.ViewModel
         public void Run()
         {
             Context.DownloadFilesStep.OnProgress += x => SetDownloadProgress((int) x);
-            Context.DownloadFilesStep.OnError += (a, b) => OnError(a, null);
+            Context.DownloadFilesStep.OnError += (a, b) => OnError(a, b as UnhandledExceptionEventArgs);
 
             Task.Factory.StartNew(() =>
             {

@@ -278,9 +278,7 @@ public class InprogressStepViewModel : BindableBase
 
     private string GetInstallerName()
     {
-        // Joins the process's current directory with only the file name of the running executable,
-        // so the result points into the current directory even if the executable lives elsewhere.
-        return Path.Combine(Environment.CurrentDirectory, Path.GetFileName(Process.GetCurrentProcess().MainModule?.FileName)!);
+        return WindowsPrincipalManager.GetSetupPath();
     }
 
     /// <summary>

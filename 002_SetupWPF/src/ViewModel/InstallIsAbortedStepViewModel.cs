@@ -241,9 +241,13 @@ namespace SetupWPF.ViewModel
                 string pathToBraredexPlay = Path.Combine(_installedFolderPrev, Resources.ExecutableFileNameWithExtension);
                 Logger.Log($"pathToBraredexPlay: {pathToBraredexPlay}");
 
-                if (!System.IO.File.Exists(pathToBraredexPlay)) return;
+                if (!System.IO.File.Exists(pathToBraredexPlay))
+                {
+                    App.Get<NavigationManager>().Shutdown(1);
+                    return;
+                }
 
-                string setupFile = Path.Combine(Environment.CurrentDirectory, Path.GetFileName(Process.GetCurrentProcess().MainModule.FileName));
+                string setupFile = WindowsPrincipalManager.GetSetupPath();
 
                 string launchSwitch = " -launch-point=\"[Page.AppExists][Button.Launch]\"";
                 string startupArgs = $" -setup-file=\"{setupFile}\"{launchSwitch}";

@@ -46,7 +46,7 @@ namespace SetupWPF.ViewModel
             
             PlayWithSound = Payload.PlaySoundOnStart;
             Context.DownloadFilesStep.OnProgress += x => SetDownloadProgress((int)x);
-            Context.DownloadFilesStep.OnError += (a, b) => OnError(a, null);
+            Context.DownloadFilesStep.OnError += (a, b) => OnError(a, b as UnhandledExceptionEventArgs);
 
             Task.Factory.StartNew(() => 
             {

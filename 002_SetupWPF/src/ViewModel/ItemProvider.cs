@@ -84,6 +84,11 @@ namespace SetupWPF.ViewModel
                         continue;
                     }
 
+                    if ((subDirectoryInfo.Attributes & FileAttributes.Hidden) == FileAttributes.Hidden)
+                    {
+                        continue;
+                    }
+
                     if (subDirectoryInfo.FullName == Environment.GetFolderPath(Environment.SpecialFolder.System))
                     {
                         continue;

@@ -117,7 +117,7 @@ namespace SetupWPF.ViewModel
 
                         removeTempFilesStep.Finish += (s, a) =>
                         {
-                            _state.NavigationManager.Shutdown(0);
+                            _state.NavigationManager.Shutdown(ExitCode.Canceled);
                         };
 
                         removeTempFilesStep.Execute();

@@ -106,7 +106,7 @@ namespace SetupWPF.ViewModel
         {
             _context = context;
 
-            // Made absolute so that the substring tests in ExpandByPath compare it against nodes'
+            // Made absolute so that the path tests in ExpandByPath compare it against nodes'
             // full paths in the same form.
             _installDir = new DirectoryInfo(context.ProcessDto.Destination.Path).FullName;
             SelectFolderText = Localizer.Localize(LocalizationKeys.select_destination_path);
@@ -193,9 +193,9 @@ namespace SetupWPF.ViewModel
         }
 
         /// <summary>
-        /// Walks down from directoryNode through the nodes whose FullName occurs in path, opening
+        /// Walks down from directoryNode through the nodes whose folder holds path, opening
         /// each one and reloading its children with this view model's callbacks. The node whose
-        /// FullName contains path is selected, which fires SelectedFolderChanged. For C:\Games\X,
+        /// FullName is path is selected, which fires SelectedFolderChanged. For C:\Games\X,
         /// the nodes C:\ and C:\Games are expanded and C:\Games\X is selected. Errors are logged
         /// per node, so one unreadable folder ends only its own branch.
         /// </summary>
@@ -206,10 +206,10 @@ namespace SetupWPF.ViewModel
                 if (string.IsNullOrEmpty(directoryNode.FullName)) return;
                 var info = new DirectoryInfo(directoryNode.FullName);
 
-                if (!path.Contains(directoryNode.FullName)) return;
+                if (!TreeViewDirectoryItem.IsOnPath(directoryNode.FullName, path)) return;
                 // Set before IsExpanded, so the selection callback runs before the children are
                 // loaded.
-                directoryNode.IsSelected = directoryNode.FullName.Contains(path);
+                directoryNode.IsSelected = TreeViewDirectoryItem.IsOnPath(path, directoryNode.FullName);
                 directoryNode.IsExpanded = true;
 
                 var subFolderItems = provider.GetSubFolders(directoryNode, info,

@@ -182,10 +182,11 @@ namespace SetupWPF.ViewModel
                 Logger.Log("pathToBraredexPlay: " + path);
                 if (!File.Exists(path))
                 {
+                    App.Get<NavigationManager>().Shutdown(1);
                     return;
                 }
 
-                var executableFile = Path.Combine(Environment.CurrentDirectory, Path.GetFileName(Process.GetCurrentProcess().MainModule.FileName));
+                var executableFile = WindowsPrincipalManager.GetSetupPath();
                 var gaParams = " -launch-point=\"[Page.AppExists][Button.Launch]\"";
                 var args = _remarketingEnabled
                     ? $" -setup-file=\"{executableFile}\"" + gaParams

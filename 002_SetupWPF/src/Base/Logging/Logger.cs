@@ -65,7 +65,7 @@ namespace SetupWPF.Base.Logging
             {
                 try
                 {
-                    logPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), _logName);
+                    logPath = Path.Combine(App.Get<CommandLineArgs>().GetLogFolderFromArgsLine(), _logName);
                     log = File.ReadAllText(logPath);
                     return Uri.EscapeDataString(log);
                 }
@@ -82,7 +82,7 @@ namespace SetupWPF.Base.Logging
             {
                 lock (SyncObj)
                 {
-                    var path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), _logName);
+                    var path = Path.Combine(App.Get<CommandLineArgs>().GetLogFolderFromArgsLine(), _logName);
                     var fileBytes = File.ReadAllBytes(path);
 
                     return new MemoryStream(fileBytes);

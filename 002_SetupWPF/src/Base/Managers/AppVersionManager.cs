@@ -98,7 +98,7 @@ namespace SetupWPF.Base.Managers
             var registryVersion = new Version(regData.Version);
             var buildVersion = new Version(Configuration.ResourcesConfig.GetBuildVersion());
             var installBuildVersion = new Version(regData.BuildVersion);
-            return _currenVersion.CompareTo(registryVersion) > 0 || buildVersion > installBuildVersion;
+            return _currenVersion.CompareTo(registryVersion) > 0 || _currenVersion == registryVersion && buildVersion > installBuildVersion;
         }
 
         public IEnumerable<string> GetDeprecatedVersionDirectories(string directory)

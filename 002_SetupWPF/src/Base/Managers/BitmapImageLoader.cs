@@ -27,7 +27,8 @@ namespace SetupWPF.Base.Managers
             {
                 try
                 {
-                    Bitmap rawImage = new Bitmap(webClient.OpenRead(_address));
+                    using var stream = webClient.OpenRead(_address);
+                    using Bitmap rawImage = new Bitmap(stream);
 
                     using (var memory = new MemoryStream())
                     {

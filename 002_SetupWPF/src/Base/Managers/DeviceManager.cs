@@ -38,6 +38,7 @@ namespace SetupWPF.Base.Managers
                         subKey.Close();
                         return res.ToString();
                     }
+                    subKey.Close();
                 }
             }
             catch
@@ -80,6 +81,7 @@ namespace SetupWPF.Base.Managers
                         subKey.Close();
                         return res.ToString();
                     }
+                    subKey.Close();
                 }
 
                 subKey = Registry.Users.CreateSubKey(Resources.RegistryPlayhidPath);

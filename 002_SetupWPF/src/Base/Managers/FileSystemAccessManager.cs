@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Security.AccessControl;
 using System.Security.Principal;
 using SetupWPF.Base.Logging;
@@ -29,9 +30,15 @@ namespace SetupWPF.Base.Managers
                 {
                     return false;
                 }
+                // Only the rules of the current user and of its groups apply to it.
+                var identity = WindowsIdentity.GetCurrent();
                 foreach (FileSystemAccessRule rule in rules)
                 {
-                        
+                    if (rule.IdentityReference != identity.User && identity.Groups?.Contains(rule.IdentityReference) != true)
+                    {
+                        continue;
+                    }
+
                     if ((FileSystemRights.Write & rule.FileSystemRights) == FileSystemRights.Write)
                     {
                         if (rule.AccessControlType == AccessControlType.Allow)
@@ -55,7 +62,8 @@ namespace SetupWPF.Base.Managers
         
         public void GiveAccessIfReadonly(string path)
         {
-            foreach (var folder in new DirectoryInfo(path).EnumerateDirectories("*", SearchOption.AllDirectories))
+            // The top folder first, so the files right inside it are visited as well.
+            foreach (var folder in new DirectoryInfo(path).EnumerateDirectories("*", SearchOption.AllDirectories).Prepend(new DirectoryInfo(path)))
             {
                 if ((folder.Attributes & FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
                 {
@@ -175,7 +183,7 @@ namespace SetupWPF.Base.Managers
             
             try
             {
-                RemoveAcl(fullPath, WellKnownSidType.BuiltinUsersSid);               
+                RemoveAcl(fullPath, WellKnownSidType.BuiltinUsersSid, AccessControlType.Allow);
             }
             catch (Exception e)
             {
@@ -185,7 +193,7 @@ namespace SetupWPF.Base.Managers
             try
             {
                 var user = WindowsIdentity.GetCurrent().Name;
-                RemoveAcl(fullPath, user);
+                RemoveAcl(fullPath, user, AccessControlType.Allow);
             }
             catch (Exception e)
             {
@@ -210,19 +218,19 @@ namespace SetupWPF.Base.Managers
             SetAcl(fullPath, accessRule, ruleInherit);
         }
 
-        private void RemoveAcl(string fullPath, string user)
+        private void RemoveAcl(string fullPath, string user, AccessControlType type = AccessControlType.Deny)
         {
             var accessRule = new FileSystemAccessRule(user,
                 FileSystemRights.FullControl,
                 InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit,
                 PropagationFlags.InheritOnly,
-                AccessControlType.Deny);
+                type);
 
             var ruleInherit = new FileSystemAccessRule(user,
                 FileSystemRights.FullControl,
                 InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit,
                 PropagationFlags.NoPropagateInherit,
-                AccessControlType.Deny);
+                type);
 
             RemoveAcl(fullPath, accessRule, ruleInherit);
         }
@@ -244,19 +252,19 @@ namespace SetupWPF.Base.Managers
             SetAcl(fullPath, accessRule, ruleInherit);
         }
         
-        private void RemoveAcl(string fullPath, WellKnownSidType wellKnownSidType)
+        private void RemoveAcl(string fullPath, WellKnownSidType wellKnownSidType, AccessControlType type = AccessControlType.Deny)
         {
             var accessRule = new FileSystemAccessRule(new SecurityIdentifier(wellKnownSidType, null),
                 FileSystemRights.FullControl,
                 InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit,
                 PropagationFlags.InheritOnly,
-                AccessControlType.Deny);
+                type);
 
             var ruleInherit = new FileSystemAccessRule(new SecurityIdentifier(wellKnownSidType, null),
                 FileSystemRights.FullControl,
                 InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit,
                 PropagationFlags.NoPropagateInherit,
-                AccessControlType.Deny);
+                type);
 
             RemoveAcl(fullPath, accessRule, ruleInherit);
         }

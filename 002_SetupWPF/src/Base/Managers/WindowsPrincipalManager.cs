@@ -96,7 +96,7 @@ namespace SetupWPF.Base.Managers
         /// <summary>
         /// The bundle the user started: Burn passes its path in -burn.clean.room= to the clean-room copy.
         /// </summary>
-        private static string GetSetupPath()
+        public static string GetSetupPath()
         {
             var selfPath = App.Get<CommandLineArgs>().GetSelfPathFromArgsLine()?.Trim('"');
             if (!string.IsNullOrEmpty(selfPath) && File.Exists(selfPath))

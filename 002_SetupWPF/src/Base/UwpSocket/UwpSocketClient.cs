@@ -51,9 +51,6 @@ namespace SetupWPF.Base.UwpSocket
             try
             {
                 socket.Shutdown(SocketShutdown.Both);
-                socket.Close();
-                socket.Dispose();
-                _socket = null;
             }
             catch (Exception e)
             {
@@ -61,6 +58,10 @@ namespace SetupWPF.Base.UwpSocket
             }
             finally
             {
+                // Closed and forgotten even when the peer has gone, so the new thread connects again.
+                socket.Close();
+                socket.Dispose();
+                _socket = null;
                 Start();
             }
         }
@@ -69,7 +70,15 @@ namespace SetupWPF.Base.UwpSocket
         {
             var ipPoint = new IPEndPoint(_address, _port);
             var socket = new Socket(ipPoint.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
-            socket.Connect(ipPoint);
+            try
+            {
+                socket.Connect(ipPoint);
+            }
+            catch
+            {
+                socket.Close();
+                throw;
+            }
             return socket;
         }
 
@@ -81,7 +90,17 @@ namespace SetupWPF.Base.UwpSocket
 
                 try
                 {
-                    _socket.Receive(lenBytes);
+                    // The length may come in pieces; no bytes means the peer closed the connection.
+                    for (var received = 0; received < lenBytes.Length;)
+                    {
+                        var count = _socket.Receive(lenBytes, received, lenBytes.Length - received, SocketFlags.None);
+                        if (count == 0)
+                        {
+                            throw new SocketException((int)SocketError.ConnectionReset);
+                        }
+
+                        received += count;
+                    }
                 }
                 catch (Exception e)
                 {
@@ -155,7 +174,8 @@ namespace SetupWPF.Base.UwpSocket
             catch (Exception e)
             {
                 Logger.LogError($"WrapperSocketClient: {e.Message} {e.StackTrace}");
-                Close(client);
+                // The listener thread sees the closed socket, closes it and connects again.
+                client.Close();
             }
         }
 

@@ -41,8 +41,10 @@ namespace SetupWPF.Model.ErrorHandle
                 {
                     request.Content = errorTrackingMultiPartForm;
 
-                    var client = new HttpClient();
-                    Task.Run(() => client.SendAsync(request)).Wait();
+                    using (var client = new HttpClient())
+                    {
+                        Task.Run(() => client.SendAsync(request)).Result.Dispose();
+                    }
                 }
             }
             catch (Exception exception)

@@ -34,7 +34,7 @@ namespace SetupWPF.View.Animation
         {
             var storyboard = new System.Windows.Media.Animation.Storyboard();
 
-            storyboard.AddSlideFromBottom(seconds, page.WindowWidth);
+            storyboard.AddSlideFromBottom(seconds, page.WindowHeight);
             storyboard.AddFadeIn(seconds);
             storyboard.Begin(page);
 

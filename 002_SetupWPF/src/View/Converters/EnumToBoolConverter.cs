@@ -24,6 +24,10 @@ namespace SetupWPF.View.Converters
         {
             var enumString = parameter as string;
 
+            // An unchecked button leaves the choice to the button checked in its place.
+            if (Equals(value, false))
+                return Binding.DoNothing;
+
             if (enumString != null)
                 return Enum.Parse(targetType, enumString);
 

@@ -53,7 +53,16 @@ namespace SetupWPF.ViewModel.TreeView
         }
 
         /// <summary>
-        /// Expands this node when its FullName occurs in path, then reloads the children and
+        /// True when path is the folder or lies under it, in any letter case (C:\Game is not on C:\Games\X).
+        /// </summary>
+        public static bool IsOnPath(string folder, string path)
+        {
+            var separator = Path.DirectorySeparatorChar;
+            return (path.TrimEnd(separator) + separator).StartsWith(folder.TrimEnd(separator) + separator, StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// Expands this node when path is its folder or lies under it, then reloads the children and
         /// repeats the walk for each one. Setting IsExpanded has already loaded the children once,
         /// and this second load replaces them. A null result keeps the children from that first
         /// load.
@@ -62,7 +71,7 @@ namespace SetupWPF.ViewModel.TreeView
         {
             Logger.Log("ExpandByPath.path: " + path);
             Logger.Log("ExpandByPath.FullName: " + FullName);
-            if (!path.Contains(FullName))
+            if (!IsOnPath(FullName, path))
                 return;
 
             IsExpanded = true;

@@ -21,9 +21,10 @@ namespace SetupWPF.Model.Install.Steps
         public void Execute()
         {
             Start?.Invoke(this, EventArgs.Empty);
+            RegistryKey autoRunKey = null;
             try
             {
-                var autoRunKey = Registry.CurrentUser.OpenSubKey(Resources.RegexRunWithOsPath, true);
+                autoRunKey = Registry.CurrentUser.OpenSubKey(Resources.RegexRunWithOsPath, true);
                 if (autoRunKey != null)
                 {
                     autoRunKey.SetValue(Resources.ProductName, ExecutablePathWithArgs());
@@ -45,6 +46,7 @@ namespace SetupWPF.Model.Install.Steps
             }
             finally
             {
+                autoRunKey?.Close();
                 Finish?.Invoke(this, EventArgs.Empty);
             }
         }

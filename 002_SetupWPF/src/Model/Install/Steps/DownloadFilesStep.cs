@@ -68,6 +68,7 @@ namespace SetupWPF.Model.Install.Steps
             catch (Exception e)
             {
                 OnError?.Invoke(this, EventArgs.Empty);
+                return;
             }
 
             _ = TryDownload();
@@ -98,6 +99,12 @@ namespace SetupWPF.Model.Install.Steps
                 attempts--;
                 await Task.Delay(5000);
             } while (attempts > 0);
+
+            if (!IsDone)
+            {
+                Logger.LogError($"{GetType().Name}: {_downloadLink} was not downloaded");
+                OnError?.Invoke(this, EventArgs.Empty);
+            }
         }
 
         private async Task<bool> Download()

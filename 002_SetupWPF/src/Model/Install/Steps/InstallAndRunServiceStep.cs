@@ -43,7 +43,7 @@ namespace SetupWPF.Model.Install.Steps
 
                 Logger.Log($"{GetType()}: try start {servicePath}");
 
-                var installProcess = new Process();
+                using var installProcess = new Process();
                 installProcess.StartInfo.FileName = servicePath;
                 installProcess.StartInfo.Arguments = "install start --sudo";
                 installProcess.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;

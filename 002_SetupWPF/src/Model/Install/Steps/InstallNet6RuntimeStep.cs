@@ -143,10 +143,9 @@ namespace SetupWPF.Model.Install.Steps
             {
                 Logger.LogError(e.Message);
                 OnError?.Invoke(this, EventArgs.Empty);
+                return;
             }
             await TryDownloadAndInstall(net6DownloadLink);
-            _finished = true;
-            Finish?.Invoke(this, EventArgs.Empty);
         }
 
         private async Task TryDownloadAndInstall(string url)
@@ -157,19 +156,25 @@ namespace SetupWPF.Model.Install.Steps
                 Logger.Log($"Start Download. Attempt:{DownloadAttempts - attempts + 1} of {DownloadAttempts}");
                 if (await Download(url))
                 {
-                    RunInstaller();
-                    break;
+                    try
+                    {
+                        RunInstaller();
+                    }
+                    catch (Exception e)
+                    {
+                        Logger.LogError("Error: " + e.Message);
+                        OnError?.Invoke(this, EventArgs.Empty);
+                    }
+                    return;
                 }
 
                 attempts--;
                 await Task.Delay(2000);
             } while (attempts > 0);
 
-            await Task.Delay(TimeSpan.FromMinutes(5));
-            if (!_finished)
-            {
-                Finish?.Invoke(this, EventArgs.Empty);
-            }
+            // Every attempt failed: the runtime is not installed.
+            Logger.LogError($"{GetType().Name}: {url} was not downloaded");
+            OnError?.Invoke(this, EventArgs.Empty);
         }
 
         private void RunInstaller()
@@ -185,7 +190,6 @@ namespace SetupWPF.Model.Install.Steps
                 },
                 EnableRaisingEvents = true
             };
-            installerProcess.Start();
             installerProcess.Exited += (sender, args) =>
             {
                 if (sender is System.Diagnostics.Process process)
@@ -196,6 +200,16 @@ namespace SetupWPF.Model.Install.Steps
                 _finished = true;
                 Finish?.Invoke(this, EventArgs.Empty);
             };
+            // Held open until it runs, so the checked file cannot be swapped.
+            using (File.Open(_tempPath, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                if (!SignatureVerifier.IsSignedByMicrosoft(_tempPath))
+                {
+                    throw new InvalidOperationException($"{_tempPath} is not signed by Microsoft");
+                }
+
+                installerProcess.Start();
+            }
         }
 
         private async Task<bool> Download(string url)

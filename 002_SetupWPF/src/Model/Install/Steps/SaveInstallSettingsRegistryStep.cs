@@ -75,7 +75,7 @@ namespace SetupWPF.Model.Install.Steps
                     installRegKey.SetValue(Resources.RegexInstallFolderKey, _installFolder);
                     installRegKey.SetValue(Resources.RegexInstalledVersionKey, ResourcesConfig.GetVersion());
                     installRegKey.SetValue(Resources.RegexInstalledBuildVersionKey, ResourcesConfig.GetBuildVersion());
-                    installRegKey.SetValue(Resources.RegexMigratedKey, DateTime.UtcNow.ToString("yyyy-MM-dd hh:mm:ss"));
+                    installRegKey.SetValue(Resources.RegexMigratedKey, DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss"));
                     installRegKey.Close();
                 }
             }

@@ -81,8 +81,9 @@ namespace SetupWPF.Model.Install.Steps
             catch (Exception)
             {
                 OnError?.Invoke(this, EventArgs.Empty);
+                return;
             }
-            TryDownload();
+            _ = TryDownload();
         }
 
         private async Task TryDownload()
@@ -103,7 +104,6 @@ namespace SetupWPF.Model.Install.Steps
                         },
                         EnableRaisingEvents = true
                     };
-                    installerProcess.Start();
                     installerProcess.Exited += (sender, args) =>
                     {
                         if (sender is System.Diagnostics.Process process)
@@ -114,18 +114,34 @@ namespace SetupWPF.Model.Install.Steps
                         _finished = true;
                         Finish?.Invoke(this, EventArgs.Empty);
                     };
-                    break;
+                    try
+                    {
+                        // Held open until it runs, so the checked file cannot be swapped.
+                        using (File.Open(_tempPath, FileMode.Open, FileAccess.Read, FileShare.Read))
+                        {
+                            if (!SignatureVerifier.IsSignedByMicrosoft(_tempPath))
+                            {
+                                throw new InvalidOperationException($"{_tempPath} is not signed by Microsoft");
+                            }
+
+                            installerProcess.Start();
+                        }
+                    }
+                    catch (Exception e)
+                    {
+                        Logger.LogError("Error: " + e.Message);
+                        OnError?.Invoke(this, EventArgs.Empty);
+                    }
+                    return;
                 }
 
                 attempts--;
                 await Task.Delay(5000);
             } while (attempts > 0);
 
-            await Task.Delay(TimeSpan.FromMinutes(3));
-            if (!_finished)
-            {
-                Finish?.Invoke(this, EventArgs.Empty);
-            }
+            // Every attempt failed: the framework stays outdated.
+            Logger.LogError($"{GetType().Name}: {FrameworkUpdateUrl} was not downloaded");
+            OnError?.Invoke(this, EventArgs.Empty);
         }
 
         private async Task<bool> Download()

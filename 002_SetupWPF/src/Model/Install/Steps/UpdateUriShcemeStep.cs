@@ -26,11 +26,10 @@ namespace SetupWPF.Model.Install.Steps
                 var runWithOsKey = Registry.ClassesRoot.CreateSubKey(Resources.UriShcemeCommandKey);
                 if (runWithOsKey != null)
                 {
-                    runWithOsKey.SetValue(string.Empty, $"{_installedPath} %1");
+                    runWithOsKey.SetValue(string.Empty, $"\"{_installedPath}\" %1");
                     runWithOsKey.Close();
                 }
                 var protocolKey = Registry.ClassesRoot.CreateSubKey(Resources.UriShcemeProtocolKey);
-                protocolKey = Registry.ClassesRoot.CreateSubKey("braredexplay");
                 if (protocolKey != null)
                 {
                     protocolKey.SetValue("URL Protocol", $"");

@@ -38,6 +38,8 @@ namespace SetupWPF.Model.Install.Update
                 ? (DesktopApiCmd<AppVersionInfoDto>)new GetVersionLatestCmd(_version, _buildVersion)
                 : (DesktopApiCmd<AppVersionInfoDto>)new GetVersionCmd(_version, _buildVersion);
 
+            // A failed request gives its error, then a null result; an empty answer gives only the null result.
+            string requestError = null;
             versionCmd.OnResult((bundle) =>
             {
                 Logger.Log("GetVersionCmd response: " + bundle.ToJson());
@@ -47,9 +49,13 @@ namespace SetupWPF.Model.Install.Update
                 {
                     Finish?.Invoke(this, EventArgs.Empty);
                 }
+                else
+                {
+                    OnError?.Invoke(requestError ?? $"{versionCmd.Path}: no version in the answer", EventArgs.Empty);
+                }
             }).OnError((error) =>
             {
-                OnError?.Invoke(error, EventArgs.Empty);
+                requestError = error;
             }).Execute();
         }
         private void Initialize(AppLaunchType type)

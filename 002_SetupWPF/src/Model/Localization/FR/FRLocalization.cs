@@ -46,8 +46,8 @@ namespace SetupWPF.Model.Localization.FR
             _localization.Add(LocalizationKeys.cancel_yes, "Oui");
             _localization.Add(LocalizationKeys.cancel_no, "Non");
             _localization.Add(LocalizationKeys.try_again, "Réessayer");
-            _localization.Add(LocalizationKeys.accept, "Réessayer");
-            _localization.Add(LocalizationKeys.decline, "Réessayer");
+            _localization.Add(LocalizationKeys.accept, "Accepter");
+            _localization.Add(LocalizationKeys.decline, "Retour");
             _localization.Add(LocalizationKeys.installation_braredex_play, "Installer Braredex Play");
             _localization.Add(LocalizationKeys.not_enough_disk_space, "Pas assez d’espace sur le disque se trouvant à la destination choisie. Libère {0} Mo ou choisis une autre destination.");
             _localization.Add(LocalizationKeys.permissions_denied, "Braredex Play ne peut pas être installé dans ce dossier. Choisis-en un autre, puis réessaie.");

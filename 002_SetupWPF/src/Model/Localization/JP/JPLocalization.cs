@@ -31,7 +31,7 @@ namespace SetupWPF.Model.Localization.JP
                 LocalizationKeys.run_on_start, "コンピューターを起動時に「Braredex Play」を実行する"
             },
             {
-                LocalizationKeys.have_read_and_accept_the_terms_of_service_and_privacy_policy, ""
+                LocalizationKeys.have_read_and_accept_the_terms_of_service_and_privacy_policy, "利用規約とプライバシーポリシーを読み、内容に同意します"
             },
             {
                 LocalizationKeys.installing, "インストール中…"
@@ -106,7 +106,7 @@ namespace SetupWPF.Model.Localization.JP
                 LocalizationKeys.decline, "戻る"
             },
             {
-                LocalizationKeys.installation_braredex_play, "Braredex Play」のインストール"
+                LocalizationKeys.installation_braredex_play, "「Braredex Play」のインストール"
             },
             {
                 LocalizationKeys.not_enough_disk_space, "指定先のディスク容量が不足しています。{0}MB以上を確保するか、他のインストール先を指定してください。"
@@ -140,7 +140,7 @@ namespace SetupWPF.Model.Localization.JP
             },
             // Uninstall part
             {
-                LocalizationKeys.uninstallApp, "Braredex Play」のアンインストール"
+                LocalizationKeys.uninstallApp, "「Braredex Play」のアンインストール"
             },
             {
                 LocalizationKeys.keepContent, "すべてのデータを残す（再インストールする場合）"
@@ -205,7 +205,7 @@ namespace SetupWPF.Model.Localization.JP
                 LocalizationKeys.error_code, "エラーコード："
             },
             {
-                LocalizationKeys.installation_raid, "RAID: Shadow Legends」をインストール中"
+                LocalizationKeys.installation_raid, "「RAID: Shadow Legends」をインストール中"
             },
             
             // Cancel Installation

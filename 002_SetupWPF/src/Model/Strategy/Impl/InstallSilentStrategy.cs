@@ -230,8 +230,7 @@ namespace SetupWPF.Model.Strategy.Impl
             var path = Path.Combine(workingDirectory, Properties.Resources.ExecutableFileNameWithExtension);
             try
             {
-                var setupFilePath = Path.Combine(Environment.CurrentDirectory,
-                    Path.GetFileName(System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName));
+                var setupFilePath = WindowsPrincipalManager.GetSetupPath();
                 
                 var launchPointArg = " -launch-point=\"[Window.UserAccountControl][Button.AllowApp]\"";
                 var commandLineArgs = App.Get<CommandLineArgs>();

@@ -129,14 +129,13 @@ namespace SetupWPF.Model.UnInstall.Steps
                     return;
                 }
 
-                var process = new Process
+                using var process = new Process
                 {
                     StartInfo =
                     {
                         FileName = "cmd.exe",
                         Arguments =  $"/c rmdir /s /q \"{folderPath}\"",
-                        UseShellExecute = false,
-                        RedirectStandardOutput = true
+                        UseShellExecute = false
                     }
                 };
                 process.Start();

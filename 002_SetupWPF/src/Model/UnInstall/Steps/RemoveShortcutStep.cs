@@ -42,9 +42,17 @@ namespace SetupWPF.Model.UnInstall.Steps
                 var shortcuts = Directory.GetFiles(targetPath, "*.lnk");
                 foreach (var shortcut in shortcuts)
                 {
-                    var shortcutLink = Shortcut.ReadTargetPath(shortcut);
-                    if (shortcutLink.TargetPath.Contains(Resources.ExecutableFileNameWithExtension)) File.Delete(shortcut);
-                    if (shortcutLink.TargetPath.Contains(Resources.OldExecutableFileNameWithExtension)) File.Delete(shortcut);
+                    // One shortcut that cannot be read or deleted leaves the others to check.
+                    try
+                    {
+                        var shortcutLink = Shortcut.ReadTargetPath(shortcut);
+                        if (shortcutLink.TargetPath.Contains(Resources.ExecutableFileNameWithExtension)) File.Delete(shortcut);
+                        if (shortcutLink.TargetPath.Contains(Resources.OldExecutableFileNameWithExtension)) File.Delete(shortcut);
+                    }
+                    catch (Exception)
+                    {
+                        // ignore
+                    }
                 }
             }
             catch (Exception)
