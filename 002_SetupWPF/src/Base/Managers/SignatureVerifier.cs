@@ -1,4 +1,6 @@
 using System;
+using System.Diagnostics;
+using System.IO;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography.X509Certificates;
 
@@ -14,7 +16,25 @@ namespace SetupWPF.Base.Managers
 
         private static readonly Guid GenericVerifyV2 = new Guid("00AAC56B-CD44-11d0-8CC2-00C04FC295EE");
 
-        public static bool IsSignedByMicrosoft(string filePath)
+        /// <summary>
+        /// Starts the process's file only when it is signed by Microsoft; the file is held open from the check until
+        /// it runs, so it cannot be swapped in between.
+        /// </summary>
+        public static void StartSignedByMicrosoft(Process process)
+        {
+            var filePath = process.StartInfo.FileName;
+            using (File.Open(filePath, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                if (!IsSignedByMicrosoft(filePath))
+                {
+                    throw new InvalidOperationException($"{filePath} is not signed by Microsoft");
+                }
+
+                process.Start();
+            }
+        }
+
+        private static bool IsSignedByMicrosoft(string filePath)
         {
             var fileInfo = new WinTrustFileInfo { StructSize = Marshal.SizeOf(typeof(WinTrustFileInfo)), FilePath = filePath };
             var fileInfoPtr = Marshal.AllocHGlobal(fileInfo.StructSize);

@@ -29,7 +29,6 @@ namespace SetupWPF.Model.Install.Steps
         public event Action<double> OnProgress;
 
         private readonly string _tempPath;
-        private bool _finished;
         private readonly FileSystemAccessManager _aclManager;
 
         public InstallNet6RuntimeStep(string tempPath)
@@ -47,7 +46,6 @@ namespace SetupWPF.Model.Install.Steps
                 if (CheckInstalled(true) || CheckInstalled(false))
                 {
                     Logger.Log("Net6Runtime already installed");
-                    _finished = true;
                     Finish?.Invoke(this, EventArgs.Empty);
                     return;
                 }
@@ -56,7 +54,6 @@ namespace SetupWPF.Model.Install.Steps
             catch (Exception e)
             {
                 Logger.LogError("Error: " + e.Message);
-                _finished = true;
                 Finish?.Invoke(this, EventArgs.Empty);
             }
         }
@@ -197,19 +194,9 @@ namespace SetupWPF.Model.Install.Steps
                     Logger.Log($"Installation (runas) completed with Code: {process.ExitCode}");
                 }
 
-                _finished = true;
                 Finish?.Invoke(this, EventArgs.Empty);
             };
-            // Held open until it runs, so the checked file cannot be swapped.
-            using (File.Open(_tempPath, FileMode.Open, FileAccess.Read, FileShare.Read))
-            {
-                if (!SignatureVerifier.IsSignedByMicrosoft(_tempPath))
-                {
-                    throw new InvalidOperationException($"{_tempPath} is not signed by Microsoft");
-                }
-
-                installerProcess.Start();
-            }
+            SignatureVerifier.StartSignedByMicrosoft(installerProcess);
         }
 
         private async Task<bool> Download(string url)

@@ -26,7 +26,6 @@ namespace SetupWPF.Model.Install.Steps
 
         private readonly TimeSpan _timeout = TimeSpan.FromSeconds(60);
         private readonly string _tempPath;
-        private bool _finished;
         private readonly FileSystemAccessManager _aclManager;
 
         public UpdateFrameworkVersionStep(string tempPath)
@@ -51,7 +50,6 @@ namespace SetupWPF.Model.Install.Steps
                     }
                     else
                     {
-                        _finished = true;
                         Finish?.Invoke(this, EventArgs.Empty);
                     }
                 }
@@ -59,7 +57,6 @@ namespace SetupWPF.Model.Install.Steps
             catch (Exception e)
             {
                 Logger.LogError("Error: " + e.Message);
-                _finished = true;
                 Finish?.Invoke(this, EventArgs.Empty);
             }
         }
@@ -111,21 +108,11 @@ namespace SetupWPF.Model.Install.Steps
                             Logger.Log($"Installation completed with Code: {process.ExitCode}");
                         }
 
-                        _finished = true;
                         Finish?.Invoke(this, EventArgs.Empty);
                     };
                     try
                     {
-                        // Held open until it runs, so the checked file cannot be swapped.
-                        using (File.Open(_tempPath, FileMode.Open, FileAccess.Read, FileShare.Read))
-                        {
-                            if (!SignatureVerifier.IsSignedByMicrosoft(_tempPath))
-                            {
-                                throw new InvalidOperationException($"{_tempPath} is not signed by Microsoft");
-                            }
-
-                            installerProcess.Start();
-                        }
+                        SignatureVerifier.StartSignedByMicrosoft(installerProcess);
                     }
                     catch (Exception e)
                     {
