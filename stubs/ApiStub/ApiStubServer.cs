@@ -261,6 +261,8 @@ namespace ApiStub
                     Save(received);
                     if (received.Form.TryGetValue("Id", out var id) && Guid.TryParse(id, out _))
                     {
+                        // recorded before the body goes out, as the client may read the entry once it has the answer
+                        received.StatusCode = 200;
                         Write(response, "application/json", Encoding.UTF8.GetBytes(JsonConvert.ToString(id)));
                     }
                     else
