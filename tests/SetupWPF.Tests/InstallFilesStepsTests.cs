@@ -75,7 +75,6 @@ namespace SetupWPF.Tests
         private string[] Folders() =>
             Directory.GetDirectories(_destination).Select(Path.GetFileName).OrderBy(x => x, StringComparer.Ordinal).ToArray();
 
-        // AppVersion compares "{Version}-{BuildVersion}" numerically; other folders are not versions.
         // The runtime steps of the installs when the machine lacks the runtimes and their installers cannot be
         // downloaded (the CDN is out of reach here): each reports an error at once, and never a finish.
         [Fact]
@@ -101,6 +100,7 @@ namespace SetupWPF.Tests
             Assert.Equal(0, finished);
         }
 
+        // AppVersion compares "{Version}-{BuildVersion}" numerically; other folders are not versions.
         [Fact]
         public void UpdateDuplicatesTheHighestVersion_AndKeepsTheTwoNewest()
         {
