@@ -4,7 +4,7 @@ using DordaNo.Logic.Games;
 namespace DordaNo
 {
     /// <summary>
-    /// /// Класс создан для фикса получением инфо игры, куда входит игровой id и название папки установленной игры
+    /// Класс создан для фикса получением инфо игры, куда входит игровой id и название папки установленной игры
     /// Т.к.прежняя версия GamesManager не сохраняется надо заповнить словарь с информацией
     /// </summary>
     public class GamesInfoFixer
@@ -15,7 +15,7 @@ namespace DordaNo
         /// </summary>
         public void Fix(string appPath, int gameId, string name, string version)
         {
-            GamesManager gm = new GamesManager(appPath) ;
+            GamesManager gm = new GamesManager(appPath);
             // The name is the folder name only, not a full path.
             gm.InstallGame(new StandaloneGame() { Id = gameId, InstalledDirectoryName = name, Version = version });
         }

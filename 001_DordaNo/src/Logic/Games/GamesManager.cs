@@ -53,28 +53,21 @@ namespace DordaNo.Logic.Games
         private void SaveInfoToStorage(GamesInfoStorage gameInfo, string path)
         {
             // A serialization or file error reaches the caller: the game was not recorded.
-            byte[] data = Serialize2Bytes(gameInfo);
-
-            File.WriteAllBytes(path, data);
+            File.WriteAllBytes(path, SerializeToBytes(gameInfo));
         }
 
-        private byte[] Serialize2Bytes(object data)
+        private byte[] SerializeToBytes(object data)
         {
             // Null gives an empty array, so an empty file would be written.
             if (data == null)
                 return new byte[0];
 
-            byte[] ms_buf = null;
-
             using (MemoryStream ms = new MemoryStream())
             {
-                BinaryFormatter bf = new BinaryFormatter();
-                bf.Serialize(ms, data);
+                new BinaryFormatter().Serialize(ms, data);
                 // ToArray copies the bytes out before the stream is disposed.
-                ms_buf = ms.ToArray();
+                return ms.ToArray();
             }
-
-            return ms_buf;
         }
     }
 }
