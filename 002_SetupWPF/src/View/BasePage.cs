@@ -90,7 +90,6 @@ namespace SetupWPF.View
 
         private void OnNavigating(object sender, NavigatingCancelEventArgs e)
         {
-            var navigationMode = e.NavigationMode;
         }
 
         private void OnPageUnloaded(object sender, RoutedEventArgs e)

@@ -30,13 +30,13 @@ namespace SetupWPF.View
 
         private void OnGotFocus(object sender, RoutedEventArgs e)
         {
-            var tb = sender as TextBox;
-            var str = Localizer.Localize(LocalizationKeys.comment);
+            var textbox = sender as TextBox;
+            var defaultComment = Localizer.Localize(LocalizationKeys.comment);
             // Equal length plus Contains means an exact match, so a user's own comment that merely
             // includes the placeholder text is kept; a sender that is not a TextBox is skipped.
-            if (tb != null && tb.Text.Length == str.Length && tb.Text.Contains(str))
+            if (textbox != null && textbox.Text.Length == defaultComment.Length && textbox.Text.Contains(defaultComment))
             {
-                tb.Clear();
+                textbox.Clear();
             }
         }
 

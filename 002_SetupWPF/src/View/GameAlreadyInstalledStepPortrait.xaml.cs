@@ -35,12 +35,9 @@ namespace SetupWPF.View
 
         public override BindableBase Build(PageContext pageContext)
         {
-            var homeManager = App.Get<CommandLineArgs>();
-
-            pageContext.LaunchFromMsConvertedVersion = homeManager.LaunchFromMsConvertedVersion();
-            // The cast to BindableBase gives both branches of the conditional a common type.
+            pageContext.LaunchFromMsConvertedVersion = App.Get<CommandLineArgs>().LaunchFromMsConvertedVersion();
             return pageContext.ConvertationRequired
-                ? (BindableBase)new StoreVersionConvertationViewModel(pageContext)
+                ? new StoreVersionConvertationViewModel(pageContext)
                 : new InstallIsAbortedStepViewModel(pageContext);
         }
     }

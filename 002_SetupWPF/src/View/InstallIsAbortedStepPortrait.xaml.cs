@@ -34,13 +34,11 @@ namespace SetupWPF.View
 
         public override BindableBase Build(PageContext pageContext)
         {
-            var homeManager = App.Get<CommandLineArgs>();
-
             // The flag is assigned before ConvertationRequired is read and before either view
             // model is built, so whichever one is created receives the context with the flag set.
-            pageContext.LaunchFromMsConvertedVersion = homeManager.LaunchFromMsConvertedVersion();
+            pageContext.LaunchFromMsConvertedVersion = App.Get<CommandLineArgs>().LaunchFromMsConvertedVersion();
             return pageContext.ConvertationRequired
-                ? (BindableBase)new StoreVersionConvertationViewModel(pageContext)
+                ? new StoreVersionConvertationViewModel(pageContext)
                 : new InstallIsAbortedStepViewModel(pageContext);
         }
     }

@@ -17,8 +17,8 @@ namespace SetupWPF.View.Components
 {
     public partial class CachedImage
     {
-        public static readonly DependencyProperty UrlProperty = DependencyProperty.Register(
-            nameof(ImageUrl), typeof(string), typeof(CachedImage), new PropertyMetadata(string.Empty, PropertyChangedCallback)
+        public static readonly DependencyProperty ImageUrlProperty = DependencyProperty.Register(
+            nameof(ImageUrl), typeof(string), typeof(CachedImage), new PropertyMetadata(string.Empty, OnImageUrlChanged)
         );
         
         /// <summary>
@@ -34,8 +34,8 @@ namespace SetupWPF.View.Components
         [System.ComponentModel.DesignerSerializationVisibility(System.ComponentModel.DesignerSerializationVisibility.Visible)]
         public string ImageUrl
         {
-            get => (string)GetValue(UrlProperty);
-            set => SetValue(UrlProperty, value);
+            get => (string)GetValue(ImageUrlProperty);
+            set => SetValue(ImageUrlProperty, value);
         }
         
         public CachedImage()
@@ -53,7 +53,7 @@ namespace SetupWPF.View.Components
             ImageBrush.ImageSource = GetOrCreateImage(path);
         }
         
-        private static void PropertyChangedCallback(DependencyObject sender, DependencyPropertyChangedEventArgs e)
+        private static void OnImageUrlChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
             if (sender is CachedImage image)
                 image.OnImageChanged();

@@ -23,12 +23,12 @@ namespace SetupWPF.View
 
         private void OnGotFocus(object sender, RoutedEventArgs e)
         {
-            var tb = sender as TextBox;
-            var text = Localizer.Localize(LocalizationKeys.antivirusQuestionaryComment);
+            var textbox = sender as TextBox;
+            var defaultComment = Localizer.Localize(LocalizationKeys.antivirusQuestionaryComment);
 
-            if (tb != null && tb.Text.Length == text.Length && tb.Text.Contains(text))
+            if (textbox != null && textbox.Text.Length == defaultComment.Length && textbox.Text.Contains(defaultComment))
             {
-                tb.Clear();
+                textbox.Clear();
             }
         }
     }
