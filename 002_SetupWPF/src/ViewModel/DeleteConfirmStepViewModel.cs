@@ -106,10 +106,10 @@ namespace SetupWPF.ViewModel
         {
             try
             {
-                var joinUs = Payload.Data?.GoogleAnalyticsUUID?.FirstOrDefault();
+                var analyticsUuid = Payload.Data?.GoogleAnalyticsUUID?.FirstOrDefault();
                 var data = new
                 {
-                    prop6 = joinUs,
+                    prop6 = analyticsUuid,
                     Prop7 = false,
                     Prop8 = false,
                     Propr9 = false,

@@ -125,18 +125,12 @@ namespace SetupWPF.ViewModel
 
         private void SetProgress(int progress)
         {
-            new Action<int>(d =>
-            {
-                ProgressValue = d;
-            })(progress);
+            ProgressValue = progress;
         }
 
         private void UpdateUnIstallStepText(string text)
         {
-            new Action<string>(t =>
-            {
-                DeleteStepName = t;
-            })(text);
+            DeleteStepName = text;
         }
 
         private void OnFinally()

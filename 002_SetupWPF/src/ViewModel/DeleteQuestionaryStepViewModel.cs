@@ -99,9 +99,9 @@ namespace SetupWPF.ViewModel
 
         public Command OnSubmitClick { get; private set; }
 
-        public DeleteQuestionaryStepViewModel(PageContext state)
+        public DeleteQuestionaryStepViewModel(PageContext context)
         {
-            _context = state;
+            _context = context;
             OnSubmitClick = new Command(SubmitClick);
 
             TitleText = Localizer.Localize(LocalizationKeys.we_are_sad_to_hear_that_you_are_going_delete_application);
@@ -131,10 +131,10 @@ namespace SetupWPF.ViewModel
         {
             try
             {
-                var joinUs = Payload.Data?.GoogleAnalyticsUUID?.FirstOrDefault();
+                var analyticsUuid = Payload.Data?.GoogleAnalyticsUUID?.FirstOrDefault();
                 var data = new
                 {
-                    prop6 = joinUs,
+                    prop6 = analyticsUuid,
                     Prop7 = DontLikeSelected,
                     Prop8 = TiredOfPlaySelected,
                     Propr9 = ReturnMoneySelected,

@@ -127,9 +127,7 @@ namespace SetupWPF.ViewModel
 
         private void SetProgress(int progress)
         {
-            void Action(int x) => ProgressValue = x;
-
-            Action(progress);
+            ProgressValue = progress;
         }
     }
 }

@@ -34,7 +34,6 @@ using SetupWPF.Model.events;
 using SetupWPF.Navigation;
 using SetupWPF.Properties;
 using SetupWPF.Security;
-using Environment=System.Environment;
 
 namespace SetupWPF.ViewModel;
 
@@ -162,9 +161,9 @@ public class InprogressStepViewModel : BindableBase
             IProcessStep saveRegistry = stepCreator.Get(ProcessStep.SaveInstallSettingsRegistry);
             IProcessStep regiterStep = stepCreator.Get(ProcessStep.RegistrationInOs);
             IProcessStep cleanStep = stepCreator.Get(ProcessStep.CleanRegistry);
-            IProcessStep setTrustworthyAppsStep = stepCreator.Get(ProcessStep.SetPermissions);
+            IProcessStep setPermissionsStep = stepCreator.Get(ProcessStep.SetPermissions);
             IProcessStep installServiceStep = stepCreator.Get(ProcessStep.InstallService);
-            IProcessStep backupCacheStep = stepCreator.Get(ProcessStep.RestoreBackupContent);
+            IProcessStep restoreBackupContentStep = stepCreator.Get(ProcessStep.RestoreBackupContent);
             IProcessStep addShortcut = stepCreator.Get(ProcessStep.AddShortcut);
             IProcessStep restoreStorageStep = stepCreator.Get(ProcessStep.RestoreUserDataStorageFromTemp);
             IProcessStep updateUriSchemeStep = stepCreator.Get(ProcessStep.UpdateUriScheme);
@@ -222,7 +221,7 @@ public class InprogressStepViewModel : BindableBase
                 .ThenIf(removeOldVersionStep, shouldExecute:!dto.IsUpgradeModeWithUI || !dto.IsMigratedBraredexPlay)
                 .ThenIf(cleanStep, shouldExecute:!dto.IsUpgradeModeWithUI)
                 .ThenIf(regiterStep, shouldExecute:!dto.IsUpgradeModeWithUI)
-                .Then(setTrustworthyAppsStep)
+                .Then(setPermissionsStep)
 
                 .Then(unzipFiles)
                 .Then(renameToVersionDirectory)
@@ -230,7 +229,7 @@ public class InprogressStepViewModel : BindableBase
                 .Then(installNetCore)
                 .Then(setUninstall)
                 .Then(installServiceStep)
-                .Then(backupCacheStep)
+                .Then(restoreBackupContentStep)
                 .Then(warmUp)
                 .Then(restoreStorageStep)
 
@@ -370,7 +369,7 @@ public class InprogressStepViewModel : BindableBase
             {
                 Logger.LogWarn("Run as desktopUser failed. Path:" + path);
                 ProcessStarter.RunWithCurrentPrivileges(destinationFolder, Resources.ExecutableFileNameWithExtension, arguments);
-                Logger.Log("Run as (User under admin privileges) successed. Path:" + Path.Combine(destinationFolder, Resources.ExecutableFileNameWithExtension));
+                Logger.Log("Run as (User under admin privileges) successed. Path:" + path);
             }
 
             LogInstallationFinished();

@@ -119,28 +119,28 @@ namespace SetupWPF.ViewModel
         {
             try
             {
-                InstallerTheme content = GameThemeManager.Current;
-                if (content == null)
+                InstallerTheme theme = GameThemeManager.Current;
+                if (theme == null)
                 {
                     Logger.LogError($"[InstallIsAbortedStepViewModel] GameThemeManager.Current is null");
                     return string.Empty;
                 }
-                if (content.Images == null)
+                if (theme.Images == null)
                 {
                     Logger.LogError($"[InstallIsAbortedStepViewModel] GameThemeManager.Current.Images is null");
                     return string.Empty;
                 }
-                if (content.Images.GameArt == null)
+                if (theme.Images.GameArt == null)
                 {
                     Logger.LogError($"[InstallIsAbortedStepViewModel] GameThemeManager.Current.Images.GameArt is null");
                     return string.Empty;
                 }
-                if (content.Images.GameArt.Href == null)
+                if (theme.Images.GameArt.Href == null)
                 {
                     Logger.LogError($"[InstallIsAbortedStepViewModel] GameThemeManager.Current.Images.GameArt.Href is null");
                     return string.Empty;
                 }
-                return content.Images.GameArt.Href.NormilizeUriProtocol();
+                return theme.Images.GameArt.Href.NormilizeUriProtocol();
             }
             catch (Exception x)
             {
@@ -178,11 +178,11 @@ namespace SetupWPF.ViewModel
             LaunchButtonLbl = Localizer.Localize(LocalizationKeys.launch);
             InstallAbortedLbl = !string.IsNullOrEmpty(_context.Title) ? _context.Title : Localizer.Localize(LocalizationKeys.installation_failed);
 
-            var appDataHasSwitch = App.Get<CommandLineArgs>().HasStoreSwitch();
+            var hasStoreSwitch = App.Get<CommandLineArgs>().HasStoreSwitch();
 
             ErrorGuidLbl = _context.Message;
             IsVisible = !_context.RestartForbidden;
-            HasPrevious = !((_installedFolderPrev == null) | appDataHasSwitch);
+            HasPrevious = _installedFolderPrev != null && !hasStoreSwitch;
         }
 
         public void RepeatClick()

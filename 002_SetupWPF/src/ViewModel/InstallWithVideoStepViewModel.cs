@@ -53,7 +53,7 @@ namespace SetupWPF.ViewModel
                 while (!Context.DownloadFilesStep.IsDone)
                     Thread.Sleep(250);
                 
-                ProgressValue = 5;
+                ProgressValue = (int)MinProgressValue;
                 ProgressText = $"{Theme.Strings.ProgressStatusLast}: {ProgressValue}%";
                 RunSteps();
             });
@@ -61,8 +61,8 @@ namespace SetupWPF.ViewModel
         
         private void SetDownloadProgress(int progress)
         {
-            if (progress <= 5d)
-                progress = 5;
+            if (progress <= MinProgressValue)
+                progress = (int)MinProgressValue;
 
             ProgressText = $"{Theme.Strings.ProgressStatus}: {progress}%";
             SetProgress(progress);
@@ -70,10 +70,7 @@ namespace SetupWPF.ViewModel
 
         private void SetProgress(int progress)
         {
-
-            void Action(int x) => ProgressValue = x;
-
-            Action(progress);
+            ProgressValue = progress;
         }
 
         private void OnError(object sender, UnhandledExceptionEventArgs args)

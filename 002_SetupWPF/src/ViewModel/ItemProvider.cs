@@ -9,11 +9,11 @@ namespace SetupWPF.ViewModel
 {
     public class ItemProvider
     {
-        private void ListDirectory(TreeViewDirectoryItem treeView, string path, Action<TreeViewItem> pathChanged, Action<TreeViewItem> newFolder)
+        private void ListDirectory(TreeViewDirectoryItem rootNode, string path, Action<TreeViewItem> pathChanged, Action<TreeViewItem> newFolder)
         {
-            treeView.Items.Clear();
+            rootNode.Items.Clear();
             var rootDirectoryInfo = new DirectoryInfo(path);
-            treeView.Items.Add(CreateDirectoryNode(rootDirectoryInfo, pathChanged, newFolder));
+            rootNode.Items.Add(CreateDirectoryNode(rootDirectoryInfo, pathChanged, newFolder));
         }
         private TreeViewDirectoryItem CreateDirectoryNode(DirectoryInfo directoryInfo, Action<TreeViewItem> pathChanged, Action<TreeViewItem> newFolder)
         {

@@ -249,16 +249,16 @@ namespace SetupWPF.ViewModel
 
             // Every ancestor must pass the same name rule, so a folder beneath a badly named
             // parent is rejected too.
-            var patent = treeViewItem.Parrent;
-            while (patent != null)
+            var parent = treeViewItem.Parrent;
+            while (parent != null)
             {
-                if (regex.Matches(patent.Name).Count > 0 && !patent.Name.Contains(patent.FullName))
+                if (regex.Matches(parent.Name).Count > 0 && !parent.Name.Contains(parent.FullName))
                 {
                     DisallowInstallation();
                     return;
                 }
 
-                patent = patent.Parrent;
+                parent = parent.Parrent;
             }
 
             // Resets the warning to the permission text, because an earlier rejection may have
@@ -288,17 +288,17 @@ namespace SetupWPF.ViewModel
                 return;
             }
 
-            var patent = treeViewItem.Parrent;
-            while (patent != null)
+            var parent = treeViewItem.Parrent;
+            while (parent != null)
             {
-                if (regex.Matches(patent.Name).Count > 0 && !patent.Name.Contains(patent.FullName))
+                if (regex.Matches(parent.Name).Count > 0 && !parent.Name.Contains(parent.FullName))
                 {
                     DisallowInstallation();
                     RefreshDirItems();
                     return;
                 }
 
-                patent = patent.Parrent;
+                parent = parent.Parrent;
             }
 
             // Setting it to false triggers no callback, because OnItemSelected acts only on true.

@@ -26,14 +26,14 @@ namespace SetupWPF.ViewModel
         private bool _hasPrevious;
         private bool _isVisible;
         private bool _remarketingEnabled = true;
-        private string _path;
+        private string _backgroundPath;
         private bool _showLogo;
 
         private WindowsRegistry _registry;
         public string BackgroundPath
         {
-            get => _path;
-            set => SetProperty(ref _path, value);
+            get => _backgroundPath;
+            set => SetProperty(ref _backgroundPath, value);
         }
 
         public bool ShowLogo
@@ -108,9 +108,9 @@ namespace SetupWPF.ViewModel
             _installedFolderPrev = App.Get<WindowsRegistry>().InstallData.InstalledFolder;
             HasPrevious = _installedFolderPrev != null;
 
-            var _currentTheme = GameThemeManager.Current;
+            var theme = GameThemeManager.Current;
 
-            BackgroundPath = _currentTheme.Images.GameArt.Href.NormilizeUriProtocol();
+            BackgroundPath = theme.Images.GameArt.Href.NormilizeUriProtocol();
             ShowLogo = false;
         }
 
@@ -129,7 +129,7 @@ namespace SetupWPF.ViewModel
             new System.Threading.Thread(RunPreviousVersion).Start();
         }
 
-        private static void LaunchProcess(string uri, string args)
+        private static void LaunchProcess(string fileName, string args)
         {
             try
             {
@@ -139,7 +139,7 @@ namespace SetupWPF.ViewModel
                     CreateNoWindow = false,
                     Arguments = args,
                     WindowStyle = ProcessWindowStyle.Hidden,
-                    FileName = uri
+                    FileName = fileName
                 };
                 Process.Start(start).WaitForExit();
             }
@@ -186,10 +186,10 @@ namespace SetupWPF.ViewModel
                     return;
                 }
 
-                var executableFile = WindowsPrincipalManager.GetSetupPath();
+                var setupFile = WindowsPrincipalManager.GetSetupPath();
                 var gaParams = " -launch-point=\"[Page.AppExists][Button.Launch]\"";
                 var args = _remarketingEnabled
-                    ? $" -setup-file=\"{executableFile}\"" + gaParams
+                    ? $" -setup-file=\"{setupFile}\"" + gaParams
                     : string.Empty;
                 if (!ProcessStarter.RunAsDesktopUser(path, args))
                 {
