@@ -9,21 +9,19 @@ namespace SetupWPF.Model.Builders
     public class InstallSilentDestinationDirectory : IDestinationDirectory
     {
         private readonly OsInfo _os = App.Get<OsInfo>();
-        private readonly CommandLineArgs Args = App.Get<CommandLineArgs>();
+        private readonly CommandLineArgs _args = App.Get<CommandLineArgs>();
 
         public string Path
         {
             get
-            {                
-                var root = GetDestination();
-                var path = System.IO.Path.Combine(root, Resources.ProductName);
-                return path;
+            {
+                return System.IO.Path.Combine(GetDestination(), Resources.ProductName);
             }
         }
 
         private string GetDestination()
         {
-            return Args.GetInstallFolderFromArgsLine() ?? GetDefaultDestination();
+            return _args.GetInstallFolderFromArgsLine() ?? GetDefaultDestination();
         }
 
         private string GetDefaultDestination()

@@ -23,7 +23,7 @@ namespace SetupWPF.Model.Builders
 
         public InstallationProcessDto Build()
         {
-            var dto = new InstallationProcessDto
+            return new InstallationProcessDto
             {
                 Destination = Destination,
                 DestinationPrev = Previous,
@@ -32,8 +32,6 @@ namespace SetupWPF.Model.Builders
                 SkipShortcutCreation = _commandLineArgs.HasStoreSwitch(),
                 IsMigratedBraredexPlay = _windowsRegistry.IsMigratedBraredexPlay()
             };
-
-            return dto;
         }
     }
 }

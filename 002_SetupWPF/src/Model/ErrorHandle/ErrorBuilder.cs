@@ -61,10 +61,10 @@ namespace SetupWPF.Model.ErrorHandle
                     ["message"] = BuildExceptionMessage(_exception)
                 };
 
-                var error = new Error
+                return new Error
                 {
                     Guid = Guid.NewGuid().ToString(),
-                    ExceptionSource = _source == ExceptionSource.Unknown ? (int)SourceByLaunchType() : (int)_source,
+                    ExceptionSource = _source == ExceptionSource.Unknown ? SourceByLaunchType() : (int)_source,
                     ErrorCode = _exception.GetType().Name,
                     Os = _osInfo.MajorMinorVersion ?? "Unknown",
                     StackTrace = BuildStackTrace(_exception) ?? "",
@@ -74,8 +74,6 @@ namespace SetupWPF.Model.ErrorHandle
 		            BuildVersion = ResourcesConfig.GetBuildVersion() ?? "Unknown",
                     DeviceId = _deviceManager.GetIdentifier() ?? "Unknown"
                 };
-
-                return error;
             }
             catch (Exception err)
             {

@@ -9,7 +9,6 @@ using SetupWPF.Base.Managers;
 using SetupWPF.Configuration;
 using SetupWPF.Engine;
 using SetupWPF.Model.Payloads;
-using Reference = SetupWPF.Base.LoC;
 
 namespace SetupWPF.Model.ErrorHandle
 {
@@ -24,12 +23,12 @@ namespace SetupWPF.Model.ErrorHandle
 
         public ErrorHandler()
         {
-            _osInfo = Reference.App.Get<OsInfo>();
-            _deviceManager = Reference.App.Get<DeviceManager>();
-            _commandLineArgs = Reference.App.Get<CommandLineArgs>();
-            _memoryInfoManager = Reference.App.Get<MemoryInfoManager>();
-            _appVersionManager = Reference.App.Get<AppVersionManager>();
-            _processorInfoManager = Reference.App.Get<ProcessorInfoManager>();
+            _osInfo = App.Get<OsInfo>();
+            _deviceManager = App.Get<DeviceManager>();
+            _commandLineArgs = App.Get<CommandLineArgs>();
+            _memoryInfoManager = App.Get<MemoryInfoManager>();
+            _appVersionManager = App.Get<AppVersionManager>();
+            _processorInfoManager = App.Get<ProcessorInfoManager>();
         }
 
         public string LogOnServer(Exception exception, bool isFatal, ExceptionSource? source = null)
@@ -132,13 +131,13 @@ namespace SetupWPF.Model.ErrorHandle
 
         private string GetStackTrace(Exception exception)
         {
-            string data = exception.StackTrace;
+            string stackTrace = exception.StackTrace;
             if (exception.InnerException != null)
             {
-                data = exception.InnerException.StackTrace + data;
+                stackTrace = exception.InnerException.StackTrace + stackTrace;
             }
 
-            return WebUtility.UrlEncode(data);
+            return WebUtility.UrlEncode(stackTrace);
         }
     }
 }

@@ -28,8 +28,7 @@ namespace SetupWPF.Model.Strategy
         {
             Logger.Log($"Strategy: {launchType}");
 
-            var action = _strategies.TryGetValue(launchType, out var strategy) ? strategy : null;
-            return action?.Invoke();
+            return _strategies.TryGetValue(launchType, out var factory) ? factory() : null;
         }
 
         private static IAppLaunchStrategy GetBackgroundUpdateStrategy()

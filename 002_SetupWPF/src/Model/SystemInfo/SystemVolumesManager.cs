@@ -21,8 +21,7 @@ namespace SetupWPF.Model.SystemInfo
         public string GetDriveNameByPath(string path)
         {
             var fileInfo = new FileInfo(path);
-            var driveName = Path.GetPathRoot(fileInfo.FullName);
-            return driveName;
+            return Path.GetPathRoot(fileInfo.FullName);
         }
 
         public double GetAvailableDriveSpace(string path)
@@ -51,7 +50,7 @@ namespace SetupWPF.Model.SystemInfo
                     return 0;
                 }
             
-                var totalBytes = Directory.GetFiles(path, "*", SearchOption.AllDirectories).Sum((string t) => new FileInfo(t).Length);
+                var totalBytes = Directory.GetFiles(path, "*", SearchOption.AllDirectories).Sum(t => new FileInfo(t).Length);
 
                 return totalBytes != 0 ? totalBytes / 1024D / 1024 / 1024 : 0;
             }

@@ -9,7 +9,6 @@ using SetupWPF.Model.Steps;
 using SetupWPF.Base.LoC;
 using Newtonsoft.Json;
 using System.Globalization;
-using Reference = SetupWPF.Base.LoC;
 
 namespace SetupWPF.Model.Install.Initialization
 {
@@ -28,7 +27,7 @@ namespace SetupWPF.Model.Install.Initialization
         {
             Start?.Invoke(this, EventArgs.Empty);
 
-            UserDataStorageManager storageManager = Reference.App.Get<UserDataStorageManager>();
+            UserDataStorageManager storageManager = App.Get<UserDataStorageManager>();
             string locale = storageManager.Locale;
             if (locale != null)
             {
@@ -65,7 +64,7 @@ namespace SetupWPF.Model.Install.Initialization
 
         private Language GetSystemLanguage()
         {
-            var registry = Reference.App.Get<WindowsRegistry>().InstallData;
+            var registry = App.Get<WindowsRegistry>().InstallData;
 
             Logger.Log($"GetSystemLanguage :{registry.Language} ({registry.Language.ToString()})");
             if (registry.InstalledFolder != null && registry.Version != null)

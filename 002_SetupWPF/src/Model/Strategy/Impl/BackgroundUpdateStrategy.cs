@@ -35,7 +35,6 @@ namespace SetupWPF.Model.Strategy.Impl
             step.Finish += (_, __) =>
             {
                 Run();
-                return;
             };
             step.Execute();
         }
@@ -43,7 +42,7 @@ namespace SetupWPF.Model.Strategy.Impl
         private void LogInfo(AppVersionInfoDto bundle)
         {
             Logger.Log($"{GetType()} run");
-            Logger.Log($"Start: {GetType()} : BundleLink:{bundle.BundleLink}, updateType:{bundle.Type.ToString()}, version:{bundle.ToString()}");
+            Logger.Log($"Start: {GetType()} : BundleLink:{bundle.BundleLink}, updateType:{bundle.Type}, version:{bundle}");
         }
 
         private void Run()
@@ -56,60 +55,58 @@ namespace SetupWPF.Model.Strategy.Impl
 
             var manager = App.Get<AppVersionManager>();
             var bundle = manager.RelevantBundle;
-            var isAppInstalled = !manager.IsSameVersionInstalled(false);
+            var hasOldBraredexPlay = !manager.IsSameVersionInstalled(false);
 
             var stepCreator = new ProcessStepCreator(ProcessDtoBuilder.Build());
             LogInfo(bundle);
             SendUpdateEvent();
 
-            var step1 = stepCreator.Get(ProcessStep.InitializeLocalizer);
-            var step2 = stepCreator.Get(ProcessStep.InitializeGameThemeContent);
-            var step3 = stepCreator.Get(ProcessStep.TryRemoveService);
-            var step4 = stepCreator.Get(ProcessStep.SaveInstallSettingsRegistry);
-            var step5 = stepCreator.Get(ProcessStep.RegistrationInOs);
-            var step6 = stepCreator.Get(ProcessStep.InstallService);
-            var step7 = stepCreator.Get(ProcessStep.RemoveTempFiles);
-            var step8 = stepCreator.Get(ProcessStep.RenameToVersionDirectory);
-            var step9 = stepCreator.Get(ProcessStep.DownloadFiles, bundle.BundleLink);
-            var step10 = stepCreator.Get(ProcessStep.UnzipFiles);
-            var step11 = stepCreator.Get(ProcessStep.RemoveFilesMarkedAsDeleted);
-            var step13 = stepCreator.Get(ProcessStep.DuplicatePreviousVersion);
-            var step14 = stepCreator.Get(ProcessStep.CleanRegistry);
-            var step15 = stepCreator.Get(ProcessStep.RemoveDeprecatedVersions);
-            var step16 = stepCreator.Get(ProcessStep.SetUninstaller);
-            var step17 = stepCreator.Get(ProcessStep.RemoveUserPermissionFromServiceStep);
-            var step18 = stepCreator.Get(ProcessStep.UpdateFramework);
-            var step19 = stepCreator.Get(ProcessStep.InstallNet6);
+            var initializeLocalizer = stepCreator.Get(ProcessStep.InitializeLocalizer);
+            var initializeGameThemeContent = stepCreator.Get(ProcessStep.InitializeGameThemeContent);
+            var tryRemoveService = stepCreator.Get(ProcessStep.TryRemoveService);
+            var saveInstallSettings = stepCreator.Get(ProcessStep.SaveInstallSettingsRegistry);
+            var registrationInOs = stepCreator.Get(ProcessStep.RegistrationInOs);
+            var installServiceStep = stepCreator.Get(ProcessStep.InstallService);
+            var removeTempFiles = stepCreator.Get(ProcessStep.RemoveTempFiles);
+            var renameToVersionDirectory = stepCreator.Get(ProcessStep.RenameToVersionDirectory);
+            var downloadFiles = stepCreator.Get(ProcessStep.DownloadFiles, bundle.BundleLink);
+            var unzipFiles = stepCreator.Get(ProcessStep.UnzipFiles);
+            var removeFilesMarkedAsDeleted = stepCreator.Get(ProcessStep.RemoveFilesMarkedAsDeleted);
+            var duplicatePreviousVersion = stepCreator.Get(ProcessStep.DuplicatePreviousVersion);
+            var cleanRegistry = stepCreator.Get(ProcessStep.CleanRegistry);
+            var removeDeprecatedVersions = stepCreator.Get(ProcessStep.RemoveDeprecatedVersions);
+            var registerUninstaller = stepCreator.Get(ProcessStep.SetUninstaller);
+            var removeUserPermissionFromServiceStep = stepCreator.Get(ProcessStep.RemoveUserPermissionFromServiceStep);
+            var updateFramework = stepCreator.Get(ProcessStep.UpdateFramework);
+            var net6Step = stepCreator.Get(ProcessStep.InstallNet6);
 
             new StepsQueue()
-                .Then(step3)
-                .Then(step1)
-                .Then(step2)
-                .Then(step9)
-                .ThenIf(step13, bundle.Type == Install.Update.UpdateType.Partial)
-                .Then(step16)
-                .Then(step10)
-                .Then(step11)
-                .Then(step8)
-                .Then(step7)
-                .Then(step19)
-                .Then(step6)
-                .ThenIf(step14, isAppInstalled)
-                .ThenIf(step5, isAppInstalled)
-                .Then(step4)
-                .Then(step15)
-                .Then(step17)
+                .Then(tryRemoveService)
+                .Then(initializeLocalizer)
+                .Then(initializeGameThemeContent)
+                .Then(downloadFiles)
+                .ThenIf(duplicatePreviousVersion, bundle.Type == Install.Update.UpdateType.Partial)
+                .Then(registerUninstaller)
+                .Then(unzipFiles)
+                .Then(removeFilesMarkedAsDeleted)
+                .Then(renameToVersionDirectory)
+                .Then(removeTempFiles)
+                .Then(net6Step)
+                .Then(installServiceStep)
+                .ThenIf(cleanRegistry, hasOldBraredexPlay)
+                .ThenIf(registrationInOs, hasOldBraredexPlay)
+                .Then(saveInstallSettings)
+                .Then(removeDeprecatedVersions)
+                .Then(removeUserPermissionFromServiceStep)
                 .Then<ClearIconsCacheStep>()
-                .Then(step18)
+                .Then(updateFramework)
                 .OnError((_, __) =>
                 {
                     App.Get<NavigationManager>().Shutdown(1);
-                    return;
                 })
                 .Finally(() =>
                 {
                     App.Get<NavigationManager>().Shutdown(0);
-                    return;
                 })
                 .Execute();
         }
@@ -118,21 +115,18 @@ namespace SetupWPF.Model.Strategy.Impl
         {
             Task.Run(() =>
             {
-                var appsFlyer = App.Get<CollectorApi>();
-                appsFlyer.Send(EventName.StartBackgroundUpdate, null);
+                var collectorApi = App.Get<CollectorApi>();
+                collectorApi.Send(EventName.StartBackgroundUpdate, null);
                 var log = InstallerLogDto.CreateDefault()
                     .With(x =>
                     {
                         x.Type = LogType.AppUpdate;
-                        return;
                     }).With(x =>
                     {
                         x.UpdateType = Analytics.UpdateType.BackgroundUpdate;
-                        return;
                     }).With(x =>
                     {
-                        x.Marketing = Payload.Data?.TrafficSource == null ? null : TrafficSourceMapper.ToMarketingDataDto(Payload.Data.TrafficSource);
-                        return;
+                        x.Marketing = Payload.Data?.TrafficSource?.ToMarketingDataDto();
                     });
                 var logsApi = App.Get<InstallerLogsApi>();
                 logsApi.Send(log);

@@ -171,8 +171,7 @@ namespace SetupWPF.Model.Strategy.Impl
 
         private static void SendErrorToUwpSocket(string message)
         {
-            var progress = -1;
-            App.Get<UwpSocketClient>()?.Send(UwpOperationType.SendProgress, new UwpProgressDto {Progress = progress, Text = message});
+            App.Get<UwpSocketClient>()?.Send(UwpOperationType.SendProgress, new UwpProgressDto {Progress = -1, Text = message});
         }
 
         private bool IsValid()

@@ -52,8 +52,7 @@ namespace SetupWPF.Model.Strategy.Impl
             App.Get<NavigationManager>().Show(Step.Preloader, new PageContext());
 
             Dto = ProcessDtoBuilder.Build();
-            CommandLineArgs commandLineArgs = App.Get<CommandLineArgs>();
-            if (Dto.IsUpgradeModeWithUI && commandLineArgs.LaunchFromMsConvertedVersion())
+            if (Dto.IsUpgradeModeWithUI && App.Get<CommandLineArgs>().LaunchFromMsConvertedVersion())
             {
                 AbortInstall(Localizer.Localize(LocalizationKeys.same_version_installed));
                 return;
