@@ -51,25 +51,25 @@ namespace SetupWPF.Model.Install.Initialization
 
         private Language GetPayloadLanguage()
         {
-            var intLanguage = Payload.Data.LanguageId;
-            if (!Enum.IsDefined(typeof(Language), intLanguage))
+            var languageId = Payload.Data.LanguageId;
+            if (!Enum.IsDefined(typeof(Language), languageId))
             {
                 return Language.EN;
             }
             else
             {
-                return (Language)intLanguage;
+                return (Language)languageId;
             }
         }
 
         private Language GetSystemLanguage()
         {
-            var registry = App.Get<WindowsRegistry>().InstallData;
+            var installData = App.Get<WindowsRegistry>().InstallData;
 
-            Logger.Log($"GetSystemLanguage :{registry.Language} ({registry.Language.ToString()})");
-            if (registry.InstalledFolder != null && registry.Version != null)
+            Logger.Log($"GetSystemLanguage :{installData.Language} ({installData.Language.ToString()})");
+            if (installData.InstalledFolder != null && installData.Version != null)
             {
-                return registry.Language;
+                return installData.Language;
             }
             else
             {

@@ -66,8 +66,8 @@ namespace SetupWPF.Model.Install.Steps
 
                 try
                 {
-                    var servicePathRange = Path.Combine(_destination, version, Properties.Resources.BraredexPlayClientServiceFolder);
-                    _aclManager.RemoveUserAcl(servicePathRange);
+                    var serviceFolder = Path.Combine(_destination, version, Properties.Resources.BraredexPlayClientServiceFolder);
+                    _aclManager.RemoveUserAcl(serviceFolder);
                 }
                 catch (Exception e)
                 {

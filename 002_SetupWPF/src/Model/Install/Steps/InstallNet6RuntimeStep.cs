@@ -60,10 +60,10 @@ namespace SetupWPF.Model.Install.Steps
 
         private bool CheckInstalled(bool is64Bit)
         {
-            var hostReg = is64Bit ? RegistryView.Registry64 : RegistryView.Registry32;
+            var registryView = is64Bit ? RegistryView.Registry64 : RegistryView.Registry32;
             var hostKey = is64Bit ? NetRegistryX64Key : NetRegistryX86Key;
 
-            using (var subKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, hostReg).OpenSubKey(hostKey))
+            using (var subKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, registryView).OpenSubKey(hostKey))
             {
                 var version = subKey?.GetValue("Version");
                 if (version == null)

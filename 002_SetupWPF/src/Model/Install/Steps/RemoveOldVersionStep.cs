@@ -35,7 +35,7 @@ namespace SetupWPF.Model.Install.Steps
                 }
                 else
                 {
-                    _installFolder = Path.Combine(new DirectoryInfo(_installFolder).Parent.FullName, "Braredex");
+                    _installFolder = Path.Combine(new DirectoryInfo(_installFolder).Parent.FullName, Properties.Resources.OldExecutableFileName);
                 }
 
                 _aclManager.GrantAcl(_installFolder);

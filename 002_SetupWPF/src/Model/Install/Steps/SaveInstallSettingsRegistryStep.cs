@@ -22,8 +22,7 @@ namespace SetupWPF.Model.Install.Steps
         public SaveInstallSettingsRegistryStep(string installFolder)
         {
             _installFolder = installFolder;
-            var manager = App.Get<CommandLineArgs>();
-            _launchType = manager.GetLaunchType();
+            _launchType = App.Get<CommandLineArgs>().GetLaunchType();
         }
 
         public void Execute()

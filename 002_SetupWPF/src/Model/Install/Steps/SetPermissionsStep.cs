@@ -22,13 +22,13 @@ namespace SetupWPF.Model.Install.Steps
         {
             Start?.Invoke(this, EventArgs.Empty);
 
-            var _aclManager = App.Get<FileSystemAccessManager>();
+            var aclManager = App.Get<FileSystemAccessManager>();
             if (!Directory.Exists(_destination))
             {
                 Directory.CreateDirectory(_destination);
             }
 
-            _aclManager.GrantAcl(_destination);
+            aclManager.GrantAcl(_destination);
             Finish?.Invoke(this, EventArgs.Empty);
         }
     }

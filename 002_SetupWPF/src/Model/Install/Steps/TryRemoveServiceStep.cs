@@ -54,11 +54,10 @@ namespace SetupWPF.Model.Install.Steps
 
                 if (serviceController != null)
                 {
-                    var serviceInstallerObj = new ServiceInstaller();
-                    var context = new InstallContext();
-                    serviceInstallerObj.Context = context;
-                    serviceInstallerObj.ServiceName = serviceController.ServiceName;
-                    serviceInstallerObj.Uninstall(null);
+                    var serviceInstaller = new ServiceInstaller();
+                    serviceInstaller.Context = new InstallContext();
+                    serviceInstaller.ServiceName = serviceController.ServiceName;
+                    serviceInstaller.Uninstall(null);
                 }
                 else
                 {
@@ -92,15 +91,15 @@ namespace SetupWPF.Model.Install.Steps
                 var permissionManager = App.Get<WindowsPrincipalManager>();
                 var appVersionManager = App.Get<AppVersionManager>();
                 var serviceFolderLatestVersion = appVersionManager.GetHighestVersionDirectory(_serviceDirectoryPath);
-                var containerName = _isMigratedBraredexPlay ? Resources.BraredexPlayClientServiceExecutable : Resources.OldBraredexPlayClientServiceExecutable;
-                var subFolder = _isMigratedBraredexPlay ? Resources.BraredexPlayClientServiceFolder : Resources.OldBraredexPlayClientServiceFolder;
-                var servicePath = serviceFolderLatestVersion != null ? Path.Combine(_serviceDirectoryPath, serviceFolderLatestVersion, containerName)
-                    : Path.Combine(_serviceDirectoryPath, containerName);
+                var serviceExecutableName = _isMigratedBraredexPlay ? Resources.BraredexPlayClientServiceExecutable : Resources.OldBraredexPlayClientServiceExecutable;
+                var serviceFolderName = _isMigratedBraredexPlay ? Resources.BraredexPlayClientServiceFolder : Resources.OldBraredexPlayClientServiceFolder;
+                var servicePath = serviceFolderLatestVersion != null ? Path.Combine(_serviceDirectoryPath, serviceFolderLatestVersion, serviceExecutableName)
+                    : Path.Combine(_serviceDirectoryPath, serviceExecutableName);
 
                 if (!File.Exists(servicePath))
                 {
-                    servicePath = serviceFolderLatestVersion != null ? Path.Combine(_serviceDirectoryPath, serviceFolderLatestVersion, subFolder, containerName)
-                        : Path.Combine(_serviceDirectoryPath, subFolder, containerName);
+                    servicePath = serviceFolderLatestVersion != null ? Path.Combine(_serviceDirectoryPath, serviceFolderLatestVersion, serviceFolderName, serviceExecutableName)
+                        : Path.Combine(_serviceDirectoryPath, serviceFolderName, serviceExecutableName);
                 }
 
                 if (!File.Exists(servicePath) || !permissionManager.IsRunAsAdmin())

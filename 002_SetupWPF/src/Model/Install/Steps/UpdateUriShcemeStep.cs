@@ -8,14 +8,14 @@ namespace SetupWPF.Model.Install.Steps
 {
     public class UpdateUriShcemeStep : IProcessStep
     {
-        private readonly string _installedPath;
+        private readonly string _executablePath;
 
         public event EventHandler Start, Finish, OnError;
         public event Action<double> OnProgress;
 
-        public UpdateUriShcemeStep(string installedPath)
+        public UpdateUriShcemeStep(string installFolder)
         {
-            _installedPath = Path.Combine(installedPath, Resources.ExecutableFileNameWithExtension);
+            _executablePath = Path.Combine(installFolder, Resources.ExecutableFileNameWithExtension);
         }
 
         public void Execute()
@@ -23,11 +23,11 @@ namespace SetupWPF.Model.Install.Steps
             Start?.Invoke(this, EventArgs.Empty);
             try
             {
-                var runWithOsKey = Registry.ClassesRoot.CreateSubKey(Resources.UriShcemeCommandKey);
-                if (runWithOsKey != null)
+                var commandKey = Registry.ClassesRoot.CreateSubKey(Resources.UriShcemeCommandKey);
+                if (commandKey != null)
                 {
-                    runWithOsKey.SetValue(string.Empty, $"\"{_installedPath}\" %1");
-                    runWithOsKey.Close();
+                    commandKey.SetValue(string.Empty, $"\"{_executablePath}\" %1");
+                    commandKey.Close();
                 }
                 var protocolKey = Registry.ClassesRoot.CreateSubKey(Resources.UriShcemeProtocolKey);
                 if (protocolKey != null)

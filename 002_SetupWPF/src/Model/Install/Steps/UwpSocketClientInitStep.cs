@@ -20,12 +20,12 @@ namespace SetupWPF.Model.Install.Steps
 
             try
             {
-                string arg = App.Get<CommandLineArgs>().GetSocketAddress();
-                if (arg != null)
+                string socketAddress = App.Get<CommandLineArgs>().GetSocketAddress();
+                if (socketAddress != null)
                 {
-                    string[] array = arg.Split(':');
+                    string[] hostAndPort = socketAddress.Split(':');
                     UwpSocketClient uwpSocketClient = App.Get<UwpSocketClient>();
-                    uwpSocketClient.Init(array[0], int.Parse(array[1]));
+                    uwpSocketClient.Init(hostAndPort[0], int.Parse(hostAndPort[1]));
                     uwpSocketClient.Start();
                 }
             }

@@ -36,7 +36,7 @@ namespace SetupWPF.Model.Install.Update
 
             var versionCmd = (_appLaunchType == AppLaunchType.BackgroundUpdate)
                 ? (DesktopApiCmd<AppVersionInfoDto>)new GetVersionLatestCmd(_version, _buildVersion)
-                : (DesktopApiCmd<AppVersionInfoDto>)new GetVersionCmd(_version, _buildVersion);
+                : new GetVersionCmd(_version, _buildVersion);
 
             // A failed request gives its error, then a null result; an empty answer gives only the null result.
             string requestError = null;

@@ -7,24 +7,22 @@ using SetupWPF.Properties;
 using System;
 using System.IO;
 using System.Linq;
-using Directory = System.IO.Directory;
-using Path = System.IO.Path;
 
 namespace SetupWPF.Model.UnInstall.Steps
 {
     public class BackupContentStep : IProcessStep
     {
-        private readonly string _filePath;
+        private readonly string _installFolder;
         public event EventHandler Start;
         public event EventHandler Finish;
         public event System.EventHandler OnError;
         public event Action<double> OnProgress;
-        public BackupContentStep(string filePath,bool isMigratedBraredexPlay)
+        public BackupContentStep(string installFolder,bool isMigratedBraredexPlay)
         {
-            _filePath = filePath;
-            if (!isMigratedBraredexPlay && !string.IsNullOrEmpty(filePath))
+            _installFolder = installFolder;
+            if (!isMigratedBraredexPlay && !string.IsNullOrEmpty(installFolder))
             {
-                _filePath = Path.Combine(_filePath, Resources.OldExecutableFileName);
+                _installFolder = Path.Combine(_installFolder, Resources.OldExecutableFileName);
             }
         }
         public void Execute()
@@ -33,8 +31,8 @@ namespace SetupWPF.Model.UnInstall.Steps
 
             try
             {
-                Logger.LogError("FilePath "+_filePath);
-                var soruceDirectory = Path.Combine(_filePath, Resources.StandAloneAppsFolder);
+                Logger.LogError("FilePath "+_installFolder);
+                var soruceDirectory = Path.Combine(_installFolder, Resources.StandAloneAppsFolder);
                 var targetDirectory = Path.Combine(Path.GetTempPath(), Resources.StandAloneAppsFolder);
 
                 var systemVolumesManager = App.Get<SystemVolumesManager>();

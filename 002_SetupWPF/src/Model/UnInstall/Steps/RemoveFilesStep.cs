@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using Path = System.IO.Path;
 using System.Threading;
 using SetupWPF.Model.Steps;
 
@@ -15,31 +14,31 @@ namespace SetupWPF.Model.UnInstall.Steps
 {
     public class RemoveFilesStep : IProcessStep
     {
-        private string _filePath;
+        private string _installFolder;
 
         public event EventHandler Start;
         public event EventHandler Finish;
         public event EventHandler OnError;
         public event Action<double> OnProgress;
-        public RemoveFilesStep(string filePath)
+        public RemoveFilesStep(string installFolder)
         {
-            _filePath = filePath;
+            _installFolder = installFolder;
         }
         public void Execute()
         {
             Start?.Invoke(this, EventArgs.Empty);
             try
             {
-                _filePath = Path.Combine(new DirectoryInfo(_filePath).Parent.FullName, Resources.ProductName);
+                _installFolder = Path.Combine(new DirectoryInfo(_installFolder).Parent.FullName, Resources.ProductName);
 
-                Logger.Log("RemoveFilesStep.filePath: " + _filePath);
+                Logger.Log("RemoveFilesStep.filePath: " + _installFolder);
 
                 RemoveGamesBinaries();
                 RemoveFiles();
             }
             catch (Exception e)
             {
-                Logger.Log("RemoveFilesStep.filePath: " + _filePath + " " + e.Message);
+                Logger.Log("RemoveFilesStep.filePath: " + _installFolder + " " + e.Message);
                 return;
             }
             finally
@@ -50,7 +49,7 @@ namespace SetupWPF.Model.UnInstall.Steps
 
         private void RemoveGamesBinaries()
         {
-            var gameStoragePath = Path.Combine(_filePath, "gamestorage.gsfn");
+            var gameStoragePath = Path.Combine(_installFolder, Resources.GameStorage);
             var games = GetInstalledGames(gameStoragePath);
             foreach (var game in games)
             {
@@ -98,9 +97,9 @@ namespace SetupWPF.Model.UnInstall.Steps
         {
             try
             {
-                if (_filePath != null && Directory.Exists(_filePath))
+                if (_installFolder != null && Directory.Exists(_installFolder))
                 {
-                    Directory.Delete(_filePath, true);
+                    Directory.Delete(_installFolder, true);
                 }
             }
             catch (Exception e)
@@ -109,7 +108,7 @@ namespace SetupWPF.Model.UnInstall.Steps
                 Thread.Sleep(2000);
                 try
                 {
-                    Directory.Delete(_filePath, true);
+                    Directory.Delete(_installFolder, true);
                 }
                 catch (Exception ex)
                 {

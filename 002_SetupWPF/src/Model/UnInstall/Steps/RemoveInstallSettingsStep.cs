@@ -25,8 +25,7 @@ namespace SetupWPF.Model.UnInstall.Steps
             catch (Exception e)
             {
                 OnError?.Invoke(this, EventArgs.Empty);
-                var error = e.AsError();
-                App.Get<ErrorTracker>().Track(error);
+                App.Get<ErrorTracker>().Track(e.AsError());
             }
             finally
             {

@@ -26,8 +26,7 @@ namespace SetupWPF.Model.UnInstall.Steps
             catch (Exception e)
             {
                 OnError?.Invoke(this, EventArgs.Empty);
-                var error = e.AsError();
-                App.Get<ErrorTracker>().Track(error);
+                App.Get<ErrorTracker>().Track(e.AsError());
             }
             finally
             {
@@ -35,11 +34,11 @@ namespace SetupWPF.Model.UnInstall.Steps
             }
         }
 
-        private static void Remove(string targetPath)
+        private static void Remove(string folder)
         {
             try
             {
-                var shortcuts = Directory.GetFiles(targetPath, "*.lnk");
+                var shortcuts = Directory.GetFiles(folder, "*.lnk");
                 foreach (var shortcut in shortcuts)
                 {
                     // One shortcut that cannot be read or deleted leaves the others to check.
