@@ -41,12 +41,12 @@ namespace SetupWPF.Component
                 return false;
 
             const string regexStr = @"<Run.*?/>";
-            var reg = Regex.Match(text, regexStr);
+            var match = Regex.Match(text, regexStr);
             var props = new Properties();
             var tempStr = text;
-            while (reg.Success)
+            while (match.Success)
             {
-                var substr = reg.Value;
+                var substr = match.Value;
                 props.Foreground= GetPropertyValue(PropertyName.Foreground, substr);
                 props.Background= GetPropertyValue(PropertyName.Background, substr);
                 props.FontSize= GetPropertyValue(PropertyName.FontSize, substr);
@@ -60,7 +60,7 @@ namespace SetupWPF.Component
 
                 textBlock.Inlines.Add(CreateRunElement(props, command));
 
-                reg = reg.NextMatch();
+                match = match.NextMatch();
             }
             if (!string.IsNullOrEmpty(tempStr))
                 textBlock.Inlines.Add(tempStr);
@@ -129,13 +129,13 @@ namespace SetupWPF.Component
         private static string GetPropertyValue(PropertyName property, string runText)
         {
             var pattern = $"{property}=\"(.*?)\"";
-            var reg = Regex.Match(runText, pattern);
+            var match = Regex.Match(runText, pattern);
 
-            if (reg.Success)
+            if (match.Success)
             {
-                var start = reg.Value.IndexOf('"');
-                var end = reg.Value.LastIndexOf('"');
-                return reg.Value.Substring(start, end - start).Trim('"');
+                var start = match.Value.IndexOf('"');
+                var end = match.Value.LastIndexOf('"');
+                return match.Value.Substring(start, end - start).Trim('"');
             }
 
             return string.Empty;

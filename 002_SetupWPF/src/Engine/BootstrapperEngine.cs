@@ -53,10 +53,10 @@ namespace SetupWPF.Engine
                 if (!isAdminRole)
                 {
                     principal.RunAsAdministrator(launchType,
-                            xMessage =>
+                            message =>
                             {
                                 App.Get<CollectorApi>().Send(EventName.WithoutAdminPermission,
-                                    $"launchType:{launchType}, {xMessage}");
+                                    $"launchType:{launchType}, {message}");
                             });                    
                 }
 

@@ -18,9 +18,9 @@ namespace SetupWPF.Base.Managers
         
         public string Current => Configuration.ResourcesConfig.GetVersion();
 
-        public AppVersionManager(WindowsRegistry systemInfo)
+        public AppVersionManager(WindowsRegistry registry)
         {
-            _registry = systemInfo;
+            _registry = registry;
             _currenVersion = new Version(Configuration.ResourcesConfig.GetVersion());
             Logger.Log($"Current version - {_currenVersion}");
         }
@@ -96,9 +96,9 @@ namespace SetupWPF.Base.Managers
             }
             
             var registryVersion = new Version(regData.Version);
-            var buildVersion = new Version(Configuration.ResourcesConfig.GetBuildVersion());
+            var currentBuildVersion = new Version(Configuration.ResourcesConfig.GetBuildVersion());
             var installBuildVersion = new Version(regData.BuildVersion);
-            return _currenVersion.CompareTo(registryVersion) > 0 || _currenVersion == registryVersion && buildVersion > installBuildVersion;
+            return _currenVersion.CompareTo(registryVersion) > 0 || _currenVersion == registryVersion && currentBuildVersion > installBuildVersion;
         }
 
         public IEnumerable<string> GetDeprecatedVersionDirectories(string directory)
@@ -107,20 +107,20 @@ namespace SetupWPF.Base.Managers
             {
                 return null;
             }
-            List<string> src = Directory.GetDirectories(directory)
+            List<string> versionDirectories = Directory.GetDirectories(directory)
                 .Select(x => new {path = x, version = new AppVersion(Path.GetFileName(x))})
                 .Where(x => x.version.IsValid)
                 .OrderByDescending(x => x.version)
                 .Select(x => x.path)
                 .ToList();
 
-            if (src.Count <= MaxAvailableVersions)
+            if (versionDirectories.Count <= MaxAvailableVersions)
             {
                 return null;
             }
 
-            src.RemoveRange(0, MaxAvailableVersions);
-            return src;
+            versionDirectories.RemoveRange(0, MaxAvailableVersions);
+            return versionDirectories;
         }
 
         public IEnumerable<string> GetRelevantVersionDirectories(string directory)
@@ -144,9 +144,7 @@ namespace SetupWPF.Base.Managers
             {
                 return true;
             }
-            string[] files = Directory.GetFileSystemEntries(path);
-            
-            return files.Length == 0;
+            return Directory.GetFileSystemEntries(path).Length == 0;
         }
 
 

@@ -120,8 +120,7 @@ namespace SetupWPF.Base.Managers
                         return System.Environment.CurrentDirectory;
                     }
 
-                    var uwpFolder = new FileInfo(pathToUwpClearRoomExe).Directory.FullName;
-                    return uwpFolder;
+                    return new FileInfo(pathToUwpClearRoomExe).Directory.FullName;
                 }
                 catch (Exception e)
                 {
@@ -139,10 +138,10 @@ namespace SetupWPF.Base.Managers
             lang = string.Empty;
             try
             {
-                var lng = System.Environment.GetCommandLineArgs()
+                var langArg = System.Environment.GetCommandLineArgs()
                     .First(item => item.Contains("-lang="));
 
-                lang = lng.Split('=').LastOrDefault();
+                lang = langArg.Split('=').LastOrDefault();
                 return true;
             }
             catch (Exception e)

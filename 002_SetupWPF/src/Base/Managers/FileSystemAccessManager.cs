@@ -20,12 +20,12 @@ namespace SetupWPF.Base.Managers
                     Directory.CreateDirectory(path);
                 }
                 
-                var di = Directory.GetAccessControl(path);
-                if (di == null)
+                var security = Directory.GetAccessControl(path);
+                if (security == null)
                 {
                     return false;
                 }
-                AuthorizationRuleCollection rules = di.GetAccessRules(true, true, typeof(SecurityIdentifier));
+                AuthorizationRuleCollection rules = security.GetAccessRules(true, true, typeof(SecurityIdentifier));
                 if (rules == null)
                 {
                     return false;

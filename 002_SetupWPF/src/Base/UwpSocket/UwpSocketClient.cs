@@ -160,10 +160,10 @@ namespace SetupWPF.Base.UwpSocket
 
         private void SendToClient(Socket client, byte[] data)
         {
-            var pack = BitConverter.GetBytes((long)data.Length);
-            var message = new byte[data.Length + pack.Length];
-            pack.CopyTo(message, 0);
-            data.CopyTo(message, pack.Length);
+            var lengthPrefix = BitConverter.GetBytes((long)data.Length);
+            var message = new byte[data.Length + lengthPrefix.Length];
+            lengthPrefix.CopyTo(message, 0);
+            data.CopyTo(message, lengthPrefix.Length);
 
             try
             {
