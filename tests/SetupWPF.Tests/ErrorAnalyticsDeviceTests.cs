@@ -116,7 +116,7 @@ namespace SetupWPF.Tests
         {
             using (var key = Registry.Users.OpenSubKey(Resources.RegistryPlayhidPath, true))
             {
-                key?.DeleteValue(Resources.RegexIdentifierKey, false);
+                key?.DeleteValue(Resources.RegistryIdentifierKey, false);
             }
 
             var id = App.Get<DeviceManager>().GetIdentifier();
@@ -124,7 +124,7 @@ namespace SetupWPF.Tests
             Assert.Equal(id, App.Get<DeviceManager>().GetIdentifier());
             using (var key = Registry.Users.OpenSubKey(Resources.RegistryPlayhidPath))
             {
-                Assert.Equal(id, key.GetValue(Resources.RegexIdentifierKey));
+                Assert.Equal(id, key.GetValue(Resources.RegistryIdentifierKey));
             }
             Assert.Equal(0, Convert.FromBase64String(id).Length % 16); // AES blocks, not the plain hash and Guid
             new GetVersionCmd("0.0", "0").Execute();

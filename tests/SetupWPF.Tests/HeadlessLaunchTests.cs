@@ -48,7 +48,7 @@ namespace SetupWPF.Tests
             _cleanRoom = NewFolder("cleanroom");
             _savedReleases = File.Exists(_releases) ? File.ReadAllText(_releases) : null;
             // SavedProgramState puts the HKCU copy back; without it no old install data gets migrated
-            Registry.CurrentUser.DeleteSubKeyTree(Resources.RegexInstallKey, false);
+            Registry.CurrentUser.DeleteSubKeyTree(Resources.RegistryInstallKey, false);
         }
 
         public override void Dispose()
@@ -117,7 +117,7 @@ namespace SetupWPF.Tests
             var calls = Output.Split('\n').Where(x => x.StartsWith("ENGINE") || x.StartsWith("QUIT")).Select(x => x.Trim());
             Assert.Equal(new[] { "ENGINE Detect", "ENGINE Plan Uninstall", "ENGINE Apply", "QUIT 0" }, calls);
             Assert.True(File.Exists(file));
-            Assert.Equal(folder, InstallValue(Resources.RegexInstallFolderKey));
+            Assert.Equal(folder, InstallValue(Resources.RegistryInstallFolderKey));
         }
 
         // Job 3: -silent -installFolder= -socket=: the bundle lands in the version folder under <folder>\BraredexPlay,
@@ -140,12 +140,12 @@ namespace SetupWPF.Tests
                 Assert.True(File.Exists(Path.Combine(destination, "BraredexPlay.exe")));
                 Assert.True(File.Exists(Path.Combine(destination, "8.6.0-0.0.1", "core.dll")));
                 Assert.False(Directory.Exists(Path.Combine(destination, "app")));
-                Assert.Equal(destination, InstallValue(Resources.RegexInstallFolderKey));
-                Assert.Equal("8.6.0", InstallValue(Resources.RegexInstalledVersionKey));
-                Assert.Equal("0.0.1", InstallValue(Resources.RegexInstalledBuildVersionKey));
-                using (var copy = Registry.CurrentUser.OpenSubKey(Resources.RegexInstallKey))
+                Assert.Equal(destination, InstallValue(Resources.RegistryInstallFolderKey));
+                Assert.Equal("8.6.0", InstallValue(Resources.RegistryInstalledVersionKey));
+                Assert.Equal("0.0.1", InstallValue(Resources.RegistryInstalledBuildVersionKey));
+                using (var copy = Registry.CurrentUser.OpenSubKey(Resources.RegistryInstallKey))
                 {
-                    Assert.Equal(destination, copy?.GetValue(Resources.RegexInstallFolderKey));
+                    Assert.Equal(destination, copy?.GetValue(Resources.RegistryInstallFolderKey));
                 }
 
                 Assert.Contains("ENGINE Plan Install", Output);
@@ -207,7 +207,7 @@ namespace SetupWPF.Tests
             {
                 Launch("-silent", "-installFolder=" + root, "-socket=127.0.0.1:" + uwp.Port);
                 Assert.True(WaitFor(() => ReadLog(log).Contains("StepsQueue: InstallNet6RuntimeStep"), 60), Output + ReadLog(log));
-                Assert.NotNull(InstallValue(Resources.RegexInstallFolderKey));
+                Assert.NotNull(InstallValue(Resources.RegistryInstallFolderKey));
 
                 uwp.Send(UwpOperationType.Interrupt);
 
@@ -216,7 +216,7 @@ namespace SetupWPF.Tests
                 Assert.Equal(1, _child.ExitCode);
                 Assert.Contains("ENGINE Plan Uninstall", Output);
                 Assert.DoesNotContain("StepsQueue: InstallAndRunServiceStep", ReadLog(log));
-                Assert.Null(InstallValue(Resources.RegexInstallFolderKey));
+                Assert.Null(InstallValue(Resources.RegistryInstallFolderKey));
                 Assert.False(File.Exists(Path.Combine(_temp, Resources.ProductName, "BraredexPlaySetup.bundle")));
             }
         }
@@ -337,10 +337,10 @@ namespace SetupWPF.Tests
         // As SaveInstallSettingsRegistryStep writes it.
         private static void SetInstallData(string folder, string version, string buildVersion)
         {
-            SetInstallValue(Resources.RegexInstallFolderKey, folder);
-            SetInstallValue(Resources.RegexInstalledVersionKey, version);
-            SetInstallValue(Resources.RegexInstalledBuildVersionKey, buildVersion);
-            SetInstallValue(Resources.RegexLanguageKey, (int)Language.EN);
+            SetInstallValue(Resources.RegistryInstallFolderKey, folder);
+            SetInstallValue(Resources.RegistryInstalledVersionKey, version);
+            SetInstallValue(Resources.RegistryInstalledBuildVersionKey, buildVersion);
+            SetInstallValue(Resources.RegistryLanguageKey, (int)Language.EN);
         }
 
         private static string InstallValue(string name)

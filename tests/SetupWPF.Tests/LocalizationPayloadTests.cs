@@ -59,9 +59,9 @@ namespace SetupWPF.Tests
             var storage = Path.Combine(folder, Resources.OldExecutableFileName, Resources.KeyValueStorageFileName);
             Directory.CreateDirectory(Path.GetDirectoryName(storage));
             File.WriteAllText(storage, "{\"locale\":\"de\"}");
-            SetInstallValue(Resources.RegexInstallFolderKey, folder);
-            SetInstallValue(Resources.RegexInstalledVersionKey, "8.5.0");
-            SetInstallValue(Resources.RegexLanguageKey, (int)Language.RU);
+            SetInstallValue(Resources.RegistryInstallFolderKey, folder);
+            SetInstallValue(Resources.RegistryInstalledVersionKey, "8.5.0");
+            SetInstallValue(Resources.RegistryLanguageKey, (int)Language.RU);
             Payload.Load("{\"LanguageId\":3}");
             Thread.CurrentThread.CurrentCulture = new CultureInfo("ja-JP");
 
@@ -74,7 +74,7 @@ namespace SetupWPF.Tests
             Assert.Equal(Language.RU, RunLocaliser());
             using (var key = Microsoft.Win32.Registry.Users.OpenSubKey(Resources.RegistryUsersDefaultKey, true))
             {
-                key.DeleteValue(Resources.RegexInstalledVersionKey);
+                key.DeleteValue(Resources.RegistryInstalledVersionKey);
             }
             Assert.Equal(Language.JA, RunLocaliser());
         }

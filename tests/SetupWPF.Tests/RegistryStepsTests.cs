@@ -74,8 +74,8 @@ namespace SetupWPF.Tests
             Assert.Equal("0.0.1", data.BuildVersion);
             Assert.Equal(Language.DE, data.Language);
             // the copy older launchers read
-            Assert.Equal(_folder, Value(Registry.CurrentUser, Resources.RegexInstallKey, Resources.RegexInstallFolderKey));
-            Assert.NotNull(Value(Registry.CurrentUser, Resources.RegexInstallKey, Resources.RegexMigratedKey));
+            Assert.Equal(_folder, Value(Registry.CurrentUser, Resources.RegistryInstallKey, Resources.RegistryInstallFolderKey));
+            Assert.NotNull(Value(Registry.CurrentUser, Resources.RegistryInstallKey, Resources.RegistryMigratedKey));
 
             _registry.CleanRegistry();
 
@@ -83,7 +83,7 @@ namespace SetupWPF.Tests
             Assert.Null(data.InstalledFolder);
             Assert.Null(data.Version);
             Assert.Null(data.BuildVersion);
-            Assert.Null(Value(Registry.CurrentUser, Resources.RegexInstallKey, Resources.RegexInstalledVersionKey));
+            Assert.Null(Value(Registry.CurrentUser, Resources.RegistryInstallKey, Resources.RegistryInstalledVersionKey));
             Assert.True(_registry.HasStoreFlag());
             Assert.True(_registry.IsMigratedBraredexPlay());
 
@@ -96,16 +96,16 @@ namespace SetupWPF.Tests
         [Fact]
         public void MigrateToUsersDefault_CopiesTheHkcuInstallDataOnlyWhenHkuHasNone()
         {
-            Registry.CurrentUser.DeleteSubKeyTree(Resources.RegexInstallKey, false);
+            Registry.CurrentUser.DeleteSubKeyTree(Resources.RegistryInstallKey, false);
             Run(new MigrateToUsersDefaultRegistryStep());
             Assert.Null(Registry.Users.OpenSubKey(Resources.RegistryUsersDefaultKey));
 
-            using (var key = Registry.CurrentUser.CreateSubKey(Resources.RegexInstallKey))
+            using (var key = Registry.CurrentUser.CreateSubKey(Resources.RegistryInstallKey))
             {
-                key.SetValue(Resources.RegexInstallFolderKey, _folder);
-                key.SetValue(Resources.RegexInstalledVersionKey, "8.5.0");
-                key.SetValue(Resources.RegexInstalledBuildVersionKey, "0.0.3");
-                key.SetValue(Resources.RegexLanguageKey, (int)Language.FR);
+                key.SetValue(Resources.RegistryInstallFolderKey, _folder);
+                key.SetValue(Resources.RegistryInstalledVersionKey, "8.5.0");
+                key.SetValue(Resources.RegistryInstalledBuildVersionKey, "0.0.3");
+                key.SetValue(Resources.RegistryLanguageKey, (int)Language.FR);
             }
 
             Run(new MigrateToUsersDefaultRegistryStep());
@@ -115,9 +115,9 @@ namespace SetupWPF.Tests
             Assert.Equal("0.0.3", data.BuildVersion);
             Assert.Equal(Language.FR, data.Language);
 
-            using (var key = Registry.CurrentUser.CreateSubKey(Resources.RegexInstallKey))
+            using (var key = Registry.CurrentUser.CreateSubKey(Resources.RegistryInstallKey))
             {
-                key.SetValue(Resources.RegexInstalledVersionKey, "7.0.0");
+                key.SetValue(Resources.RegistryInstalledVersionKey, "7.0.0");
             }
 
             Run(new MigrateToUsersDefaultRegistryStep());
@@ -150,7 +150,7 @@ namespace SetupWPF.Tests
             Assert.Null(Registry.ClassesRoot.OpenSubKey(Resources.UriShcemeProtocolKey));
             Assert.Null(Value(Registry.CurrentUser, RunKey, Resources.ProductName));
             Assert.Equal("other.exe", Value(Registry.CurrentUser, RunKey, OtherApp));
-            Assert.Null(Registry.CurrentUser.OpenSubKey(Resources.RegexInstallKey));
+            Assert.Null(Registry.CurrentUser.OpenSubKey(Resources.RegistryInstallKey));
             Assert.Null(Registry.Users.OpenSubKey(Resources.RegistryUsersDefaultBraredexPlayGamesKey));
             Assert.Null(_registry.InstallData.Version);
             Assert.False(_registry.IsMigratedBraredexPlay());

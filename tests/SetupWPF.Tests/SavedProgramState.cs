@@ -27,7 +27,7 @@ namespace SetupWPF.Tests
         private readonly SavedRegistryTree[] _registry =
         {
             new SavedRegistryTree(Registry.Users, Resources.RegistryUsersDefaultBraredexPlayKey),
-            new SavedRegistryTree(Registry.CurrentUser, Resources.RegexInstallKey)
+            new SavedRegistryTree(Registry.CurrentUser, Resources.RegistryInstallKey)
         };
         private readonly Language _language = Localizer.Language;
         private readonly string _payload = Payload.RawPayload();
@@ -72,9 +72,9 @@ namespace SetupWPF.Tests
         {
             var folder = NewFolder("installed");
             File.WriteAllText(Path.Combine(folder, "app.txt"), "x");
-            SetInstallValue(Resources.RegexInstallFolderKey, folder);
-            SetInstallValue(Resources.RegexInstalledVersionKey, version);
-            SetInstallValue(Resources.RegexInstalledBuildVersionKey, buildVersion);
+            SetInstallValue(Resources.RegistryInstallFolderKey, folder);
+            SetInstallValue(Resources.RegistryInstalledVersionKey, version);
+            SetInstallValue(Resources.RegistryInstalledBuildVersionKey, buildVersion);
         }
 
         public virtual void Dispose()

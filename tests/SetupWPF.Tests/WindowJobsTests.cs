@@ -80,8 +80,8 @@ namespace SetupWPF.Tests
             if (_bundleFile != null) File.Delete(_bundleFile);
             if (_net6Set) Registry.LocalMachine.DeleteSubKeyTree(Net6Key, false);
             Registry.Users.DeleteSubKeyTree(_hadProductKey ? Resources.RegistryUsersDefaultKey : Resources.RegistryUsersDefaultBraredexPlayKey, false);
-            Registry.CurrentUser.DeleteSubKeyTree(Resources.RegexInstallKey, false);
-            Registry.CurrentUser.OpenSubKey(Resources.RegexRunWithOsPath, true)?.DeleteValue(Resources.ProductName, false);
+            Registry.CurrentUser.DeleteSubKeyTree(Resources.RegistryInstallKey, false);
+            Registry.CurrentUser.OpenSubKey(Resources.RegistryRunWithOsPath, true)?.DeleteValue(Resources.ProductName, false);
             Registry.ClassesRoot.DeleteSubKeyTree(Resources.UriShcemeProtocolKey, false);
         }
 
@@ -122,9 +122,9 @@ namespace SetupWPF.Tests
                 File.WriteAllText(Directory.CreateDirectory(Path.Combine(installFolder, "8.5.0-0.0.1")).FullName + "/old.txt", "old");
                 using (var key = Registry.Users.CreateSubKey(Resources.RegistryUsersDefaultKey))
                 {
-                    key.SetValue(Resources.RegexInstallFolderKey, installFolder);
-                    key.SetValue(Resources.RegexInstalledVersionKey, "8.5.0");
-                    key.SetValue(Resources.RegexInstalledBuildVersionKey, "0.0.1");
+                    key.SetValue(Resources.RegistryInstallFolderKey, installFolder);
+                    key.SetValue(Resources.RegistryInstalledVersionKey, "8.5.0");
+                    key.SetValue(Resources.RegistryInstalledBuildVersionKey, "0.0.1");
                 }
 
                 App.Get<WindowsRegistry>().MarkAsMigratedBraredexPlay();
@@ -157,7 +157,7 @@ namespace SetupWPF.Tests
             Assert.Equal("8.6.0", data.Version);
             Assert.True(App.Get<WindowsRegistry>().IsMigratedBraredexPlay());
             var exe = Path.Combine(installFolder, Resources.ExecutableFileNameWithExtension);
-            Assert.Contains(exe, (string)Registry.CurrentUser.OpenSubKey(Resources.RegexRunWithOsPath).GetValue(Resources.ProductName));
+            Assert.Contains(exe, (string)Registry.CurrentUser.OpenSubKey(Resources.RegistryRunWithOsPath).GetValue(Resources.ProductName));
             Assert.StartsWith($"\"{exe}\"", (string)Registry.ClassesRoot.OpenSubKey(Resources.UriShcemeCommandKey).GetValue(string.Empty));
             Assert.Equal((int)InprogressStepViewModel.ProgressMaxValue, viewModel.ProgressValue);
             Assert.Equal(update, File.Exists(Path.Combine(installFolder, "8.5.0-0.0.1", "old.txt")));
@@ -244,7 +244,7 @@ namespace SetupWPF.Tests
             Assert.True(ui.RunUntilShutdown(), "no Shutdown");
             Assert.False(Directory.Exists(installFolder));
             Assert.Null(Registry.Users.OpenSubKey(Resources.RegistryUsersDefaultKey));
-            Assert.Null(Registry.CurrentUser.OpenSubKey(Resources.RegexInstallKey));
+            Assert.Null(Registry.CurrentUser.OpenSubKey(Resources.RegistryInstallKey));
             Assert.Equal(0, App.Get<NavigationManager>().ShutdownCode);
             Assert.Equal(mode == UninstallMode.LeaveContent, File.Exists(Path.Combine(_temp, Resources.KeyValueStorageFileName)));
         }

@@ -197,69 +197,69 @@ namespace SetupWPF.Properties {
             }
         }
         
-        internal static string RegexAdHashKey {
+        internal static string RegistryAdHashKey {
             get {
-                return ResourceManager.GetString("RegexAdHashKey", resourceCulture);
+                return ResourceManager.GetString("RegistryAdHashKey", resourceCulture);
             }
         }
         
-        internal static string RegexIdentifierKey {
+        internal static string RegistryIdentifierKey {
             get {
-                return ResourceManager.GetString("RegexIdentifierKey", resourceCulture);
+                return ResourceManager.GetString("RegistryIdentifierKey", resourceCulture);
             }
         }
         
-        internal static string RegexIdentifierPath {
+        internal static string RegistryIdentifierPath {
             get {
-                return ResourceManager.GetString("RegexIdentifierPath", resourceCulture);
+                return ResourceManager.GetString("RegistryIdentifierPath", resourceCulture);
             }
         }
         
-        internal static string RegexInstalledBuildVersionKey {
+        internal static string RegistryInstalledBuildVersionKey {
             get {
-                return ResourceManager.GetString("RegexInstalledBuildVersionKey", resourceCulture);
+                return ResourceManager.GetString("RegistryInstalledBuildVersionKey", resourceCulture);
             }
         }
         
-        internal static string RegexInstalledVersionKey {
+        internal static string RegistryInstalledVersionKey {
             get {
-                return ResourceManager.GetString("RegexInstalledVersionKey", resourceCulture);
+                return ResourceManager.GetString("RegistryInstalledVersionKey", resourceCulture);
             }
         }
         
-        internal static string RegexInstallerExitCodeKey {
+        internal static string RegistryInstallerExitCodeKey {
             get {
-                return ResourceManager.GetString("RegexInstallerExitCodeKey", resourceCulture);
+                return ResourceManager.GetString("RegistryInstallerExitCodeKey", resourceCulture);
             }
         }
         
-        internal static string RegexInstallFolderKey {
+        internal static string RegistryInstallFolderKey {
             get {
-                return ResourceManager.GetString("RegexInstallFolderKey", resourceCulture);
+                return ResourceManager.GetString("RegistryInstallFolderKey", resourceCulture);
             }
         }
         
-        internal static string RegexInstallKey {
+        internal static string RegistryInstallKey {
             get {
-                return ResourceManager.GetString("RegexInstallKey", resourceCulture);
+                return ResourceManager.GetString("RegistryInstallKey", resourceCulture);
             }
         }
         
-        internal static string RegexLanguageKey {
+        internal static string RegistryLanguageKey {
             get {
-                return ResourceManager.GetString("RegexLanguageKey", resourceCulture);
+                return ResourceManager.GetString("RegistryLanguageKey", resourceCulture);
             }
         }
         
-        internal static string RegexMigratedKey {
+        internal static string RegistryMigratedKey {
             get {
-                return ResourceManager.GetString("RegexMigratedKey", resourceCulture);
+                return ResourceManager.GetString("RegistryMigratedKey", resourceCulture);
             }
         }
         
-        internal static string RegexRunWithOsPath {
+        internal static string RegistryRunWithOsPath {
             get {
-                return ResourceManager.GetString("RegexRunWithOsPath", resourceCulture);
+                return ResourceManager.GetString("RegistryRunWithOsPath", resourceCulture);
             }
         }
         

@@ -32,7 +32,7 @@ namespace SetupWPF.Base.Managers
                 var subKey = Registry.Users.OpenSubKey(Resources.RegistryPlayhidPath);
                 if (subKey != null)
                 {
-                    var res = subKey.GetValue(Resources.RegexAdHashKey);
+                    var res = subKey.GetValue(Resources.RegistryAdHashKey);
                     if (res != null)
                     {
                         subKey.Close();
@@ -56,7 +56,7 @@ namespace SetupWPF.Base.Managers
                 var aes = new AesHelper();
                 var encAd = aes.Encrypt(value, "ENCRYPTION_KEY_PLACEHOLDER");
                 RegistryKey subKey = Registry.Users.CreateSubKey(Resources.RegistryPlayhidPath);
-                subKey.SetValue(Resources.RegexAdHashKey, encAd);
+                subKey.SetValue(Resources.RegistryAdHashKey, encAd);
                 subKey.Close();
             }
             catch
@@ -75,7 +75,7 @@ namespace SetupWPF.Base.Managers
                 var subKey = Registry.Users.OpenSubKey(Resources.RegistryPlayhidPath);
                 if (subKey != null)
                 {
-                    var res = subKey.GetValue(Resources.RegexIdentifierKey);
+                    var res = subKey.GetValue(Resources.RegistryIdentifierKey);
                     if (res != null)
                     {
                         subKey.Close();
@@ -88,7 +88,7 @@ namespace SetupWPF.Base.Managers
                 var aes = new AesHelper();
                 var val = CreateIdentifier();
                 var encval = aes.Encrypt(val, "ENCRYPTION_KEY_PLACEHOLDER");
-                subKey.SetValue(Resources.RegexIdentifierKey, encval);
+                subKey.SetValue(Resources.RegistryIdentifierKey, encval);
                 subKey.Close();
                 return encval;
             }

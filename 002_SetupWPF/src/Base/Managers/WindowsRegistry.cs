@@ -29,11 +29,11 @@ namespace SetupWPF.Base.Managers
                             return data;
                         }
 
-                        data.InstalledFolder = key.GetValue(Resources.RegexInstallFolderKey)?.ToString();
-                        data.Version = key.GetValue(Resources.RegexInstalledVersionKey)?.ToString();
-                        data.BuildVersion = key.GetValue(Resources.RegexInstalledBuildVersionKey)?.ToString();
+                        data.InstalledFolder = key.GetValue(Resources.RegistryInstallFolderKey)?.ToString();
+                        data.Version = key.GetValue(Resources.RegistryInstalledVersionKey)?.ToString();
+                        data.BuildVersion = key.GetValue(Resources.RegistryInstalledBuildVersionKey)?.ToString();
 
-                        if (int.TryParse(key.GetValue(Resources.RegexLanguageKey)?.ToString(), out var language)
+                        if (int.TryParse(key.GetValue(Resources.RegistryLanguageKey)?.ToString(), out var language)
                             && Enum.IsDefined(typeof(Language), language))
                         {
                             data.Language = (Language)language;
@@ -56,7 +56,7 @@ namespace SetupWPF.Base.Managers
         {
             Logger.Log("[WindowsRegistry] Clean install data");
             DeleteInstallValues(Registry.Users, Resources.RegistryUsersDefaultKey);
-            DeleteInstallValues(Registry.CurrentUser, Resources.RegexInstallKey);
+            DeleteInstallValues(Registry.CurrentUser, Resources.RegistryInstallKey);
         }
 
         public bool HasStoreFlag() => HasFlag(Resources.RegistryStoreFlag);
@@ -80,10 +80,10 @@ namespace SetupWPF.Base.Managers
                         return;
                     }
 
-                    key.DeleteValue(Resources.RegexLanguageKey, false);
-                    key.DeleteValue(Resources.RegexInstallFolderKey, false);
-                    key.DeleteValue(Resources.RegexInstalledVersionKey, false);
-                    key.DeleteValue(Resources.RegexInstalledBuildVersionKey, false);
+                    key.DeleteValue(Resources.RegistryLanguageKey, false);
+                    key.DeleteValue(Resources.RegistryInstallFolderKey, false);
+                    key.DeleteValue(Resources.RegistryInstalledVersionKey, false);
+                    key.DeleteValue(Resources.RegistryInstalledBuildVersionKey, false);
                 }
             }
             catch (Exception e)

@@ -24,7 +24,7 @@ namespace SetupWPF.Model.Install.Steps
             RegistryKey autoRunKey = null;
             try
             {
-                autoRunKey = Registry.CurrentUser.OpenSubKey(Resources.RegexRunWithOsPath, true);
+                autoRunKey = Registry.CurrentUser.OpenSubKey(Resources.RegistryRunWithOsPath, true);
                 if (autoRunKey != null)
                 {
                     autoRunKey.SetValue(Resources.ProductName, ExecutablePathWithArgs());
@@ -32,7 +32,7 @@ namespace SetupWPF.Model.Install.Steps
                 }
                 else
                 {
-                    autoRunKey = Registry.CurrentUser.CreateSubKey(Resources.RegexRunWithOsPath);
+                    autoRunKey = Registry.CurrentUser.CreateSubKey(Resources.RegistryRunWithOsPath);
                     if (autoRunKey != null)
                     {
                         autoRunKey.SetValue(Resources.ProductName, ExecutablePathWithArgs());

@@ -25,20 +25,20 @@ namespace SetupWPF.Model.Install.Steps
             {
                 using (var usersDefaultKey = Registry.Users.OpenSubKey(Resources.RegistryUsersDefaultKey))
                 {
-                    if (usersDefaultKey?.GetValue(Resources.RegexInstalledVersionKey) != null)
+                    if (usersDefaultKey?.GetValue(Resources.RegistryInstalledVersionKey) != null)
                     {
                         return;
                     }
                 }
 
-                using (var currentUserKey = Registry.CurrentUser.OpenSubKey(Resources.RegexInstallKey))
+                using (var currentUserKey = Registry.CurrentUser.OpenSubKey(Resources.RegistryInstallKey))
                 {
-                    if (currentUserKey?.GetValue(Resources.RegexInstalledVersionKey) == null)
+                    if (currentUserKey?.GetValue(Resources.RegistryInstalledVersionKey) == null)
                     {
                         return;
                     }
 
-                    Logger.Log($"{GetType().Name}: copy HKCU\\{Resources.RegexInstallKey} to HKU\\{Resources.RegistryUsersDefaultKey}");
+                    Logger.Log($"{GetType().Name}: copy HKCU\\{Resources.RegistryInstallKey} to HKU\\{Resources.RegistryUsersDefaultKey}");
 
                     using (var usersDefaultKey = Registry.Users.CreateSubKey(Resources.RegistryUsersDefaultKey))
                     {

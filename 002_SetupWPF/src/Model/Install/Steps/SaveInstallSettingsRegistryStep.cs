@@ -35,10 +35,10 @@ namespace SetupWPF.Model.Install.Steps
 
                 if (installRegKey != null)
                 {
-                    installRegKey.SetValue(Resources.RegexLanguageKey, (int)Localizer.Language);
-                    installRegKey.SetValue(Resources.RegexInstallFolderKey, _installFolder);
-                    installRegKey.SetValue(Resources.RegexInstalledVersionKey, ResourcesConfig.GetVersion());
-                    installRegKey.SetValue(Resources.RegexInstalledBuildVersionKey, ResourcesConfig.GetBuildVersion());
+                    installRegKey.SetValue(Resources.RegistryLanguageKey, (int)Localizer.Language);
+                    installRegKey.SetValue(Resources.RegistryInstallFolderKey, _installFolder);
+                    installRegKey.SetValue(Resources.RegistryInstalledVersionKey, ResourcesConfig.GetVersion());
+                    installRegKey.SetValue(Resources.RegistryInstalledBuildVersionKey, ResourcesConfig.GetBuildVersion());
 
                     if (_launchType == AppLaunchType.Install)
                     {
@@ -67,14 +67,14 @@ namespace SetupWPF.Model.Install.Steps
         {
             try
             {
-                var installRegKey = Registry.CurrentUser.CreateSubKey(Resources.RegexInstallKey);
+                var installRegKey = Registry.CurrentUser.CreateSubKey(Resources.RegistryInstallKey);
                 if (installRegKey != null)
                 {
-                    installRegKey.SetValue(Resources.RegexLanguageKey, (int)Localizer.Language);
-                    installRegKey.SetValue(Resources.RegexInstallFolderKey, _installFolder);
-                    installRegKey.SetValue(Resources.RegexInstalledVersionKey, ResourcesConfig.GetVersion());
-                    installRegKey.SetValue(Resources.RegexInstalledBuildVersionKey, ResourcesConfig.GetBuildVersion());
-                    installRegKey.SetValue(Resources.RegexMigratedKey, DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss"));
+                    installRegKey.SetValue(Resources.RegistryLanguageKey, (int)Localizer.Language);
+                    installRegKey.SetValue(Resources.RegistryInstallFolderKey, _installFolder);
+                    installRegKey.SetValue(Resources.RegistryInstalledVersionKey, ResourcesConfig.GetVersion());
+                    installRegKey.SetValue(Resources.RegistryInstalledBuildVersionKey, ResourcesConfig.GetBuildVersion());
+                    installRegKey.SetValue(Resources.RegistryMigratedKey, DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss"));
                     installRegKey.Close();
                 }
             }

@@ -24,9 +24,9 @@ namespace SetupWPF.Model.UnInstall.Steps
             Start?.Invoke(this, EventArgs.Empty);
             try
             {
-                Registry.CurrentUser.DeleteSubKeyTree(Resources.RegexInstallKey, false);
+                Registry.CurrentUser.DeleteSubKeyTree(Resources.RegistryInstallKey, false);
 
-                using (var autoRunKey = Registry.CurrentUser.OpenSubKey(Resources.RegexRunWithOsPath, true))
+                using (var autoRunKey = Registry.CurrentUser.OpenSubKey(Resources.RegistryRunWithOsPath, true))
                 {
                     autoRunKey?.DeleteValue(Resources.ProductName, false);
                 }
